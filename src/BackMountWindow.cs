@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Back-trail exploration: possibly an enemy fight, otherwise money plus chances of medicine and a
+/// miji.
+/// </summary>
+public class BackMountWindow :ExploreWindow
+{
+
+    public override string CalculateRewardStuff()
+    {
+        // At most one enemy per tempDataBlock: IsMetEnemy stays true until reset elsewhere. With
+        // no fight yet, the chance is 25 in 100.
+        if( !Singleton < GameManager>.Instance.tempDataBlock.IsMetEnemy && Random.Range(0,100)<25)
+        {
+            int r = StaticData.PickEnemyIndexByDay();
+            StartBattle(r);
+            Singleton<GameManager>.Instance.tempDataBlock.IsMetEnemy = true;
+            return "遭遇到了" + EnemyPool.enemyName[r];
+        }
+
+        string ans = string.Empty;
+
+        ans = RewardMoney();
+        if (Random.Range(1, 101) < 70)
+        {
+            ans += RewardMedi();
+        }
+        // Miji chance shrinks with every owned or learned one. With 3 held, rolls 1..6 pass, so
+        // 6%. At 9 or more held it never fires.
+        if (Random.Range(1,101)<10- gd.OwnedMiji.Count -gd.LearnedMiji.Count)
+        {
+            ans+=RewardMiJi();
+        }
+        return ans;
+    }
+    public string RewardMedi()
+    {
+        string ans = string.Empty;
+        Dictionary<string,int> possibles = new Dictionary<string,int>();
+        foreach (KeyValuePair<string, SupplyInfo> item in Singleton<DataBaseAccess>.Instance.AllMedis)
+        {
+            possibles.Add(item.Value.ID, StaticData.Weight(item.Value.itemLevel));
+        }
+        Debug.Log("可能食物数量" + possibles.Count);
+        string itemName = StaticData.PickItemByWeight(possibles);
+
+        SupplyInfo supplyInfo = Singleton<DataBaseAccess>.Instance.AllMedis[itemName];
+        // Doubling chance: r < 5 + weight/6. Weight 40 gives 5+6=11, so 10%. Weight 2 gives 5, so
+        // 4%.
+        int itemWeight = StaticData.Weight(supplyInfo.itemLevel);
+        int buff = 1;
+        int r = Random.Range(1, 101);
+        int change=5+ itemWeight/6;
+        if (r < change)
+        {
+            buff = 2;
+        }
+        ans = "获得药物： " + supplyInfo.Name + " X" + buff +"\n";
+        
+        gd.GetItem(itemName, buff);
+        // The first pick is removed so the optional second medicine is always a different one.
+        possibles.Remove(itemName);
+        if (Random.Range(1,101)<30)
+        {
+           itemName= StaticData.PickItemByWeight(possibles);
+            supplyInfo = Singleton<DataBaseAccess>.Instance.AllMedis[itemName];
+
+           itemWeight= StaticData.Weight(supplyInfo.itemLevel);
+            buff = 1;
+            r = Random.Range(1, 101);
+            change = 5 + itemWeight/6;
+            if (r < change)
+            {
+                buff = 2;
+            }
+            ans += "获得药物： " + supplyInfo.Name + " X" + buff + "\n";
+            gd.GetItem(itemName, buff);
+        }
+        return ans;
+
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ElderWindow : WindowBase
+{
+    /// <summary>
+    /// Handles no events.
+    /// </summary>
+    public override void Execute(string eventcode, object args)
+    {
+    }
+}
