@@ -27,6 +27,7 @@ public class BattleSummary : MonoBase
     public void Init(Action close)
     {
         CloseAct_Win = close;
+        closeButton.onClick.AddListener(Close);
     }
 
     public void Close()

@@ -48,6 +48,7 @@ public class BluePrintPack_CraftSystem : MonoBehaviour
         // refresh.
         ownedBP = GameManager.Instance.GameData.AcquiredRecipe;
         dataBase = DataBaseAccess.Instance;
+        onlyUsableToggle.onValueChanged.AddListener(OnChangeToggle);
         ShowedBp = new List<string>();
 
         //上下页按钮的ACTION初始化

@@ -34,6 +34,7 @@ public enum CharName
 public enum EnemyName
 {
     Null,
+    None = Null,
     受伤的豹子,
     毒蜂,
     妖兽鳄鱼,
@@ -65,7 +66,7 @@ public enum ItemType
 
 public enum OperMode
 {
-    DragingCard,Normal
+    DragingCard,Normal,Reviewing
 }
 public enum Platform
 {

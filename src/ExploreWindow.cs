@@ -149,7 +149,7 @@ public class ExploreWindow : WindowBase
         {
             return ans;
         }
-         gd.GetItem(itemName);
+         gd.GetItem(itemName, 1);
         CardInfo cardInfo = Singleton<DataBaseAccess>.Instance.AllMiji[itemName];
         ans = "获得秘籍：《"+ cardInfo.Name+"》\n";
 

@@ -42,7 +42,7 @@ public class InventoryPack_CraftSystem : MonoBehaviour
 
     public void Init()
     {
-        allItemButtons = transform.Find("List").GetComponentsInChildren<EventTriggerScriptable>();
+        allItemButtons = transform.Find("List").GetComponentsInChildren<EventTriggerScriptable>(true);
         allItemImages = new Image[allItemButtons.Length];
         itemNumbers = new Text[allItemButtons.Length];
 

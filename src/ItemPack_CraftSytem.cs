@@ -66,6 +66,8 @@ public class ItemPack_CraftSytem : MonoBehaviour
         gameData = GameManager.Instance.GameData;
         dataBase = DataBaseAccess.Instance;
         desText = transform.Find("DesPanel").GetComponentInChildren<Text>(true);
+        craftingButton.onClick.AddListener(OnClickCraftingButton);
+        for (int i = 0; i < images.Length; i++) { int k = i; images[i].GetComponent<Button>().onClick.AddListener(() => OnClickItem(k)); }
     }
     
 

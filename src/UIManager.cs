@@ -101,6 +101,8 @@ public class UIManager : MonoBase
 
         blackSmithWindow = GetComponentInChildren<BlackSmithWindow>(true);
         blackSmithWindow.Init();
+
+        GetComponentInChildren<ElderWindow>(true).Init();
     }
 
     /// <summary>
