@@ -14,7 +14,6 @@ public static partial class GameSetup
     static partial void BuildBattle(Transform canvas, Transform overlay)
     {
         Transform prefabs = Root("BattlePrefabs").transform;
-        foreach (string tmp in new[] { "Time/Value", "ActionBar/Text" }) { if (canvas.Find("TopMostProperties/" + tmp).GetComponent<Text>().text == "") canvas.Find("TopMostProperties/" + tmp).GetComponent<Text>().text = "0"; } // TEMPWORKAROUND
         Transform battle = canvas.Find("BattleScene");
         battle.gameObject.AddComponent<Image>();
         BattleSceneUI ui = battle.gameObject.AddComponent<BattleSceneUI>();

@@ -27,7 +27,10 @@ public static partial class GameSetup
     static void BuildStartMenu()
     {
         GameObject manager = Root("GameManager");
-        manager.AddComponent<GameManager>().platform = Platform.PC;
+        GameManager gameManager = manager.AddComponent<GameManager>();
+        gameManager.platform = Platform.PC;
+        // The scene's block starts a new game at the main line's first segment.
+        gameManager.tempDataBlock = new TempDataBlock { currentMainPlotSeg = 0 };
         manager.AddComponent<DataBaseAccess>();
         manager.AddComponent<SaveLoadManager>();
         manager.AddComponent<Sound>();
@@ -72,7 +75,9 @@ public static partial class GameSetup
         tooltip.Find("Panel/Text").gameObject.AddComponent<Text>();
         LabelledButton(tooltip, "Panel/ConfirmButton", "使用");
         tooltip.gameObject.AddComponent<TooltipAppearance>();
-        overlay.transform.Find("WarningMsg").gameObject.AddComponent<WarningMsgManager>();
+        WarningMsgManager warning = overlay.transform.Find("WarningMsg").gameObject.AddComponent<WarningMsgManager>();
+        warning.ShowBox = overlay.transform.Find("WarningMsg/ShowBox").gameObject.AddComponent<Text>();
+        warning.ShowBoxVisual = overlay.transform.Find("WarningMsg/ShowBox/Shadow").gameObject.AddComponent<Text>();
         Transform sleep = overlay.transform.Find("SleepWarningPanel");
         sleep.Find("Panel/Text").gameObject.AddComponent<Text>().text = "还有行动力未用完，确定要休息吗？";
         LabelledButton(sleep, "Panel/ConfirmButton", "确定");
@@ -94,6 +99,8 @@ public static partial class GameSetup
         }
         Transform top = canvas.transform.Find("TopMostProperties");
         StatIcons(top.Find("CharacterStatUI"), true);
+        top.Find("ActionBar/Text").gameObject.AddComponent<Text>().text = "0";
+        top.Find("MoneyPack/Value").gameObject.AddComponent<Text>().text = "0";
         top.gameObject.AddComponent<TopMostPropertyPanel>();
 
         PlotSystem plots = canvas.transform.Find("PlotSystem").gameObject.AddComponent<PlotSystem>();
@@ -107,7 +114,9 @@ public static partial class GameSetup
         {
             LabelledButton(talk, "ChoosePanelPack/Choice" + i, string.Empty);
         }
-        talk.gameObject.AddComponent<PlotTalk>();
+        PlotTalk plotTalk = talk.gameObject.AddComponent<PlotTalk>();
+        plotTalk.dialogView = talk.gameObject.AddComponent<DialogView>();
+        plotTalk.dialogView.ChoosePack = talk.Find("ChoosePanelPack");
 
         BuildPlaces(canvas.transform);
         BuildBattle(canvas.transform, overlay.transform);

@@ -683,9 +683,7 @@ public class BattleSceneUI : MonoBase
                     if (playerCards[i].cardSpecial.Contains(CardSpecial.DrawBlood))
                     {
                         gameData.ChangeHealth(dmgToEnemy);
-                        // The bar is passed the negated health here, unlike the Attack/Attack
-                        // branch which passes it positive.
-                        playerHealthBar.AddHealthAnim(-gameData.Health, gameData.MaxHealth); // 这里对于显示来说gameData的Health是加的，bar那边要给减
+                        playerHealthBar.AddHealthAnim(gameData.Health, gameData.MaxHealth);
                     }
                     if (playerCards[i].cardSpecial.Contains(CardSpecial.Cleanse))
                     {

@@ -46,11 +46,12 @@ public class BlackScreenCtrl : MonoBehaviour
     {
         FadeIn(string.Empty, fadingTime, () =>
         {
-            action?.Invoke();
+            // Started before the action, so a black screen the action shows replaces it.
             if (fadeBack)
             {
                 StartCoroutine(FadeOutAfter(duration, fadingTime));
             }
+            action?.Invoke();
         });
     }
 
@@ -68,6 +69,7 @@ public class BlackScreenCtrl : MonoBehaviour
     private void FadeIn(string content, float fadingTime, Action onBlack)
     {
         gameObject.SetActive(true);
+        StopAllCoroutines();
         canvasGroup.DOKill();
         canvasGroup.blocksRaycasts = true;
         text.text = content;

@@ -49,8 +49,8 @@ public class EnemyPool : MonoBase
                 }
             case 2:
                 {
-                    // Hooking the damage event happens in OnSpawn, and each spawn adds the handler
-                    // once more because nothing here removes it.
+                    // Hooking the damage event happens in OnSpawn; Enemy.Spawn unhooks the last
+                    // battle's handler before calling it.
                     thisEnemy.OnSpawn =
                         () => {
                             BattleSceneUI.EnemyDealCardDmgAct += thisEnemy.DealthEnemyBonus;

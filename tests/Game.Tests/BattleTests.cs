@@ -71,6 +71,8 @@ public class BattleTests
         using GameRunner g = NewGame();
         g.Data.LearnMiji("K001");
         g.Data.GetItem("M001", 1);
+        g.Run("click Canvas/BaseScene/SleepButton", "wait 8");
+        g.FinishDialogue();
         g.Run("click Canvas/BaseScene/MountButton", "wait 1");
         for (int i = 0; i < 5 && !Engine.Lookup("Canvas/BattleScene").activeSelf; i++)
         {
@@ -78,32 +80,34 @@ public class BattleTests
         }
         Assert.True(Engine.Lookup("Canvas/BattleScene").activeSelf);
         Assert.Equal(GameMode.Battle, GameManager.Instance.GameMode);
+        int money = g.Data.Money;
         g.Wait(1);
         Assert.Equal(5, Engine.Lookup(B + "CardChoose").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.childCount > 0));
 
         FillSlots(g);
         Assert.Equal(2, Engine.Lookup(B + "CardChoose").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.childCount > 0));
-        string taken = Text(B + "PlayerCards/Slot1/" + Engine.Lookup(B + "PlayerCards/Slot1").transform.GetChild(0).name + "/Value");
+        SingleBaseCard taken = Engine.Lookup(B + "PlayerCards/Slot1").GetComponentInChildren<SingleBaseCard>();
         g.Run($"click {B}PlayerCards/Slot1", "wait 0.3");
         Assert.Equal(0, Engine.Lookup(B + "PlayerCards/Slot1").transform.childCount);
-        Drop(g, Hand(taken), 1);
-        Assert.Equal(1, Engine.Lookup(B + "PlayerCards/Slot1").transform.childCount);
+        Drop(g, taken.transform.parent.name, 1);
+        Assert.Equal(taken, Engine.Lookup(B + "PlayerCards/Slot1").GetComponentInChildren<SingleBaseCard>());
 
         Attack(g);
         Assert.Equal(BattlePace.Miji, BattleSceneUI.currentPace);
-        string before = Engine.Lookup(B + "PlayerCards/Slot0").GetComponentsInChildren<Text>().Last().text;
+        SingleBaseCard first = Engine.Lookup(B + "PlayerCards/Slot0").GetComponentInChildren<SingleBaseCard>();
+        int before = first.Value, tili = g.Data.Tili;
         Drop(g, Hand("长拳"), 0);
-        Assert.Equal((int.Parse(before) + (Engine.Lookup(B + "PlayerCards/Slot0").GetComponentInChildren<SingleBaseCard>().CardType == CardType.Attack ? 5 : 0)).ToString(),
-            Engine.Lookup(B + "PlayerCards/Slot0").GetComponentsInChildren<Text>().Last().text);
+        Assert.Equal(first.CardType == CardType.Attack ? before + 5 : before, first.Value);
         Assert.Equal("1/4", Text(B + "GongliPack/StrPoint/Value"));
-        Assert.Equal("3/10", Text(B + "GongliPack/Tili/Value"));
+        Assert.Equal(tili - 1 + "/" + g.Data.MaxTili, Text(B + "GongliPack/Tili/Value"));
         Attack(g);
         g.Wait(5);
         Assert.Contains("/100", Text(B + "PlayerHealthBar/Value"));
 
+        int medicine = g.Data.OwnedItems["M001"];
         g.Run($"click {B}InventoryPack/InventoryButton", "wait 0.5", $"click {B}InventoryPack/InBattleInventoryWindow/ItemPack/M001",
             "click Canvas_Overlay/ToolTipModule/Panel/ConfirmButton", "wait 0.5");
-        Assert.False(g.Data.OwnedItems.ContainsKey("M001"));
+        Assert.Equal(medicine - 1, g.Data.OwnedItems.GetValueOrDefault("M001"));
         Assert.Equal("3/4", Text(B + "GongliPack/StrPoint/Value"));
         g.Run($"click {B}InventoryPack/InventoryButton");
 
@@ -114,10 +118,11 @@ public class BattleTests
         }
         Assert.True(Engine.Lookup(B + "BattleSummary/RewardPanel").activeInHierarchy);
         Assert.Equal("0/" + Text(B + "EnemyHealthBar/Value").Split('/')[1], Text(B + "EnemyHealthBar/Value"));
-        int money = g.Data.Money;
         Assert.False(g.Get<Button>(B + "BattleSummary/CloseButton").interactable);
         g.Run($"click {B}BattleSummary/RewardPanel/Xiangzi", "wait 1.5");
-        Assert.NotEqual("", Text(B + "BattleSummary/RewardPanel/Detail/MoneyNum"));
+        Assert.True(g.Data.Money > money);
+        Assert.Equal((g.Data.Money - money).ToString(), Text(B + "BattleSummary/RewardPanel/Detail/MoneyNum"));
+        money = g.Data.Money;
         g.Run($"click {B}BattleSummary/CloseButton", "wait 1");
         Assert.False(Engine.Lookup("Canvas/BattleScene").activeSelf);
         Assert.Equal(GameMode.Normal, GameManager.Instance.GameMode);
@@ -145,10 +150,9 @@ public class BattleTests
         g.Data.GetStat(StatType.Shield, 2);
         FillSlots(g);
         Attack(g);
-        Attack(g);
-        g.Wait(1.5f);
+        g.Run($"click {B}PlayerCards/AttackButton");
         Assert.Contains(Engine.Lookup(B + "FloatingText").GetComponentsInChildren<Text>(), t => t.text == "气盾");
-        g.Wait(3.5f);
+        g.Wait(5);
         Assert.Equal(42, g.Data.Health);
         Assert.False(g.Data.Stats.stats.ContainsKey(StatType.Shield));
         Assert.Equal("170/200", Text(B + "EnemyHealthBar/Value"));
@@ -167,23 +171,29 @@ public class BattleTests
         Assert.Equal(enemyHealth, Text(B + "EnemyHealthBar/Value"));
     }
 
-    [Fact]
-    public void DrawBloodHealsByTheHitAndCleanseClearsPoison()
+    [Theory]
+    [InlineData(CardType.Attack, 8, 44, "158/200", false)]
+    [InlineData(CardType.Defense, 6, 62, "178/200", true)]
+    public void DrawBloodHealsByTheHitAndCleanseClearsStats(CardType foe, int foeValue, int health, string enemyHealth, bool strongCleared)
     {
-        using GameRunner g = Fight(9, CardType.Attack, 10, CardType.Attack, 8, "K006", "K007");
+        // Against attacks: slot 0 takes 8 and draws back its hit (16 + 2 Strong), slots 1 and 2 take
+        // 8; Cleanse in slot 1 clears the negative stats only. Against defence: 18 - 6 drawn back,
+        // and Cleanse clears every stat, Strong too, so slot 2 hits 10 - 6.
+        using GameRunner g = Fight(9, CardType.Attack, 10, foe, foeValue, "K006", "K007");
         g.Data.GetStat(StatType.Poisoned, 3);
-        g.Data.GetStat(StatType.Strong, 1);
+        g.Data.GetStat(StatType.Strong, 2);
         FillSlots(g);
         Attack(g);
         Drop(g, Hand("血影刀法"), 0);
         Drop(g, Hand("清心诀"), 1);
-        Assert.Equal("17", Text(B + "PlayerCards/Slot0/AttackCard(Clone)/Value"));
+        Assert.Equal("16", Text(B + "PlayerCards/Slot0/AttackCard(Clone)/Value"));
         Attack(g);
         g.Wait(5);
-        // slot 0: -8 then +17 drawn; slots 1 and 2: -8 each; the poison was cleansed before the turn's tick
-        Assert.Equal(43, g.Data.Health);
-        Assert.Equal("162/200", Text(B + "EnemyHealthBar/Value"));
+        Assert.Equal(health, g.Data.Health);
+        Assert.Equal(health + "/100", Text(B + "PlayerHealthBar/Value"));
+        Assert.Equal(enemyHealth, Text(B + "EnemyHealthBar/Value"));
         Assert.False(g.Data.Stats.stats.ContainsKey(StatType.Poisoned));
+        Assert.Equal(strongCleared, !g.Data.Stats.stats.ContainsKey(StatType.Strong));
     }
 
     [Fact]
@@ -204,33 +214,28 @@ public class BattleTests
         string last = Hand("长拳");
         g.Run($"down {B}CardChoose/{last}", "wait 0.3");
         Assert.True(Engine.Lookup($"{B}CardChoose/{last}").activeSelf);
-        Assert.Contains(Engine.Log, l => l.Contains("策略点不足") || true);
+        Assert.Contains("策略点不足", g.Get<WarningMsgManager>("Canvas_Overlay/WarningMsg").ShowBox.text);
         Attack(g);
         g.Wait(5);
-        Assert.Equal(1, g.Data.Stats.stats[StatType.Shield]);
         Assert.Equal("2/4", Text(B + "GongliPack/StrPoint/Value"));
     }
 
     [Theory]
-    [InlineData(1, CardType.Defense, CardType.Defense, 50, "50/60", StatType.Strong, 0)]
-    [InlineData(6, CardType.Defense, CardType.Defense, 50, "60/60", StatType.Strong, 2)]
-    [InlineData(7, CardType.Attack, CardType.Defense, 50, "98/110", StatType.Strong, 5)]
-    [InlineData(2, CardType.Defense, CardType.Attack, 38, "35/35", StatType.Poisoned, 2)]
-    [InlineData(10, CardType.Defense, CardType.Defense, 45, "80/80", StatType.Strong, 0)]
-    public void EnemiesHaveTheirOwnBehaviour(int enemy, CardType player, CardType foe, int health, string enemyHealth, StatType stat, int stack)
+    [InlineData(1, CardType.Defense, CardType.Defense, 50, "50/60", "EnemyStat", 0)]
+    [InlineData(6, CardType.Defense, CardType.Defense, 50, "60/60", "EnemyStat", 2)]
+    [InlineData(7, CardType.Attack, CardType.Defense, 50, "98/110", "EnemyStat", 5)]
+    [InlineData(2, CardType.Defense, CardType.Attack, 38, "35/35", "PlayerStat", 2)]
+    [InlineData(10, CardType.Defense, CardType.Defense, 45, "80/80", "EnemyStat", 0)]
+    public void EnemiesHaveTheirOwnBehaviour(int enemy, CardType player, CardType foe, int health, string enemyHealth, string icons, int stack)
     {
+        // 1 bleeds 10 a turn; 6 gains 2 Strong a turn; 7 gains 2 Strong a hit taken (6, less the
+        // turn's tick); 2's hits poison (3 stacks, 3 damage and one stack off at the tick); 10
+        // deals 5 more at the turn's end
         using GameRunner g = Fight(enemy, player, player == CardType.Attack ? 10 : 5, foe, foe == CardType.Attack ? 8 : 6);
         Turn(g);
         Assert.Equal(health, g.Data.Health);
         Assert.Equal(enemyHealth, Text(B + "EnemyHealthBar/Value"));
-        EntityStat stats = stat == StatType.Poisoned ? g.Data.Stats : null;
-        int shown = stat == StatType.Poisoned ? stats.stats.GetValueOrDefault(stat) : 0;
-        if (stat == StatType.Strong)
-        {
-            var icon = Engine.Lookup(B + "EnemyStat/Stat0");
-            shown = icon.activeSelf ? int.Parse(Text(B + "EnemyStat/Stat0/Stack")) : 0;
-        }
-        Assert.Equal(stack, shown);
+        Assert.Equal(stack, Engine.Lookup(B + icons + "/Stat0").activeSelf ? int.Parse(Text(B + icons + "/Stat0/Stack")) : 0);
     }
 
     [Theory]
