@@ -15,7 +15,6 @@ public static partial class GameSetup
     {
         Transform prefabs = Root("BattlePrefabs").transform;
         Transform battle = canvas.Find("BattleScene");
-        battle.gameObject.AddComponent<Image>();
         BattleSceneUI ui = battle.gameObject.AddComponent<BattleSceneUI>();
 
         Transform monster = prefabs.Find("Monster");

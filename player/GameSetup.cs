@@ -85,6 +85,7 @@ public static partial class GameSetup
         sleep.gameObject.AddComponent<SleepWarningPanel>();
 
         GameObject canvas = Root("Canvas");
+        canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
         canvas.AddComponent<CanvasScaler>();
         canvas.transform.Find("BgImage").gameObject.AddComponent<Image>();
         Transform baseScene = canvas.transform.Find("BaseScene");

@@ -142,7 +142,10 @@ public static class Program
                 case InputField input: sb.Append(" [input \"").Append(input.text).Append("\"]"); break;
                 case Image image when image.fillAmount < 1: sb.Append(" [fill ").Append(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture)).Append(']'); break;
                 case CanvasGroup group when group.alpha < 1: sb.Append(" [alpha ").Append(group.alpha.ToString("0.00", CultureInfo.InvariantCulture)).Append(']'); break;
-                case AudioSource audio when audio.isPlaying: sb.Append(" [playing ").Append(audio.clip.name).Append(']'); break;
+                case AudioSource audio when audio.isPlaying:
+                    sb.Append(" [playing ").Append(audio.clip.name)
+                      .Append(audio.volume < 1 ? ", volume " + audio.volume.ToString("0.00", CultureInfo.InvariantCulture) : "").Append(']');
+                    break;
             }
         }
         sb.AppendLine();

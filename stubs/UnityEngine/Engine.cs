@@ -69,6 +69,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (Live(mb) && mb.started) Call(mb, "Update");
+            DG.Tweening.DOTween.Tick(Time.deltaTime, Time.unscaledDeltaTime); // in Update, as DOTween's own component runs
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.gameObject.activeInHierarchy && !mb.destroyed)
                     foreach (Coroutine c in mb.coroutines.ToArray()) c.Step();
@@ -77,7 +78,6 @@ namespace UnityEngine
                 timers.Remove(t);
                 Guard(t.action);
             }
-            DG.Tweening.DOTween.Tick(Time.deltaTime, Time.unscaledDeltaTime);
             AudioSource.TickAll();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (Live(mb) && mb.started) Call(mb, "LateUpdate");
