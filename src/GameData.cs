@@ -116,6 +116,8 @@ public class GameData
         UnlockedButtons = new List<WindowType>();
         acquiredRecipe.Clear();
         currentSegInSeriesPlot.Clear();
+        finishedPlot.Clear();
+        learnedMiji.Clear();
 
         ownedMiji.Clear();
         ownedItems.Clear();

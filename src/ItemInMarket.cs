@@ -20,7 +20,7 @@ public class ItemInMarket : MonoBehaviour
     public void Initialization()
     {
         icon = transform.Find("Icon").GetComponent<Image>();
-        levelBg = transform.Find("LevelBg").GetComponent<Image>();
+        levelBg = GetComponent<Image>();
         nameText = transform.Find("Name").GetComponent<Text>();
         priceText = transform.Find("Price").GetComponent<Text>();
         chosenMark = transform.Find("Chosen").gameObject;

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -8,18 +9,11 @@ public class MarketWindow : ShopWindowBase
     public override void InitPossibleItem()
     {
         base.InitPossibleItem();
-        foreach (var item in DataBaseAccess.Instance.AllFood)
+        foreach (SupplyInfo item in DataBaseAccess.Instance.AllFood.Values.Concat(DataBaseAccess.Instance.AllMedis.Values))
         {
-            if (item.Value.itemLevel == ItemLevel.white)
+            if (item.itemLevel == ItemLevel.white)
             {
-                allPossibleItems.Add(item.Value, StaticData.Weight(item.Value.itemLevel));
-            }
-        }
-        foreach (var item in DataBaseAccess.Instance.AllMedis)
-        {
-            if (item.Value.itemLevel == ItemLevel.white)
-            {
-                allPossibleItems.Add(item.Value, StaticData.Weight(item.Value.itemLevel));
+                allPossibleItems.Add(item, StaticData.Weight(item.itemLevel));
             }
         }
     }

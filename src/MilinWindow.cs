@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -22,26 +23,20 @@ public class MilinWindow : ExploreWindow
     /// <summary>
     /// Picks a white material by weight, X1 or X2; half the time a second, different one.
     /// </summary>
-    public string RewardMaterial()
+    private string RewardMaterial()
     {
         Dictionary<string, int> possibles = new Dictionary<string, int>();
-        foreach (var item in DataBaseAccess.Instance.AllFood)
+        foreach (SupplyInfo item in DataBaseAccess.Instance.AllFood.Values.Concat(DataBaseAccess.Instance.AllMedis.Values))
         {
-            if (item.Value.itemLevel == ItemLevel.white)
-                possibles.Add(item.Key, StaticData.Weight(item.Value.itemLevel));
-        }
-        foreach (var item in DataBaseAccess.Instance.AllMedis)
-        {
-            if (item.Value.itemLevel == ItemLevel.white)
-                possibles.Add(item.Key, StaticData.Weight(item.Value.itemLevel));
+            if (item.itemLevel == ItemLevel.white)
+            {
+                possibles.Add(item.ID, StaticData.Weight(item.itemLevel));
+            }
         }
         string ans = string.Empty;
-        for (int i = 0; i < 2 && possibles.Count > 0; i++)
+        int kinds = Random.Range(1, 3);
+        for (int i = 0; i < kinds; i++)
         {
-            if (i == 1 && Random.Range(0, 2) == 0)
-            {
-                break;
-            }
             string id = StaticData.PickItemByWeight(possibles);
             possibles.Remove(id);
             int num = Random.Range(1, 101) < 30 ? 2 : 1;

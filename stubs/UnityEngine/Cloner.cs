@@ -64,8 +64,6 @@ namespace UnityEngine
                     f.SetValue(to, CloneValue(f.GetValue(from), f.FieldType, map, 0));
                 if (to is Behaviour b && from is Behaviour fb) b.enabled = fb.enabled;
             }
-            if (original.transform.parent != null && !original.isAsset)
-                copy.transform.SetParent(original.transform.parent, false);
             foreach (var (_, to) in pairs)
                 if (to is MonoBehaviour mb) Engine.Register(mb);
             return copy;

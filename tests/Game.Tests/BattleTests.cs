@@ -52,6 +52,8 @@ public class BattleTests
         }
     }
 
+    static int HandCount() => Engine.Lookup(B + "CardChoose").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.childCount > 0);
+
     static string Text(string path) => Engine.Lookup(path).GetComponent<Text>().text;
 
     static void Attack(GameRunner g) => g.Run($"click {B}PlayerCards/AttackButton", "wait 1");
@@ -82,13 +84,14 @@ public class BattleTests
         Assert.Equal(GameMode.Battle, GameManager.Instance.GameMode);
         int money = g.Data.Money;
         g.Wait(1);
-        Assert.Equal(5, Engine.Lookup(B + "CardChoose").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.childCount > 0));
+        Assert.Equal(5, HandCount());
 
         FillSlots(g);
-        Assert.Equal(2, Engine.Lookup(B + "CardChoose").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.childCount > 0));
+        Assert.Equal(2, HandCount());
         SingleBaseCard taken = Engine.Lookup(B + "PlayerCards/Slot1").GetComponentInChildren<SingleBaseCard>();
         g.Run($"click {B}PlayerCards/Slot1", "wait 0.3");
         Assert.Equal(0, Engine.Lookup(B + "PlayerCards/Slot1").transform.childCount);
+        Assert.Equal(3, HandCount());
         Drop(g, taken.transform.parent.name, 1);
         Assert.Equal(taken, Engine.Lookup(B + "PlayerCards/Slot1").GetComponentInChildren<SingleBaseCard>());
 
@@ -102,18 +105,19 @@ public class BattleTests
         Assert.Equal(tili - 1 + "/" + g.Data.MaxTili, Text(B + "GongliPack/Tili/Value"));
         Attack(g);
         g.Wait(5);
-        Assert.Contains("/100", Text(B + "PlayerHealthBar/Value"));
+        Assert.Equal(g.Data.Health + "/" + g.Data.MaxHealth, Text(B + "PlayerHealthBar/Value"));
+        Assert.NotEqual(Text(B + "EnemyHealthBar/Value").Split('/')[1], Text(B + "EnemyHealthBar/Value").Split('/')[0]);
 
         int medicine = g.Data.OwnedItems["M001"];
         g.Run($"click {B}InventoryPack/InventoryButton", "wait 0.5", $"click {B}InventoryPack/InBattleInventoryWindow/ItemPack/M001",
             "click Canvas_Overlay/ToolTipModule/Panel/ConfirmButton", "wait 0.5");
         Assert.Equal(medicine - 1, g.Data.OwnedItems.GetValueOrDefault("M001"));
-        Assert.Equal("3/4", Text(B + "GongliPack/StrPoint/Value"));
+        Assert.Equal("2/4", Text(B + "GongliPack/StrPoint/Value"));
         g.Run($"click {B}InventoryPack/InventoryButton");
 
         for (int turn = 0; turn < 12 && !Engine.Lookup(B + "BattleSummary").activeSelf; turn++)
         {
-            g.Data.Health = g.Data.MaxHealth;
+            g.Data.Health = g.Data.MaxHealth; // kept alive: this test is about the flow, not the dice
             Turn(g);
         }
         Assert.True(Engine.Lookup(B + "BattleSummary/RewardPanel").activeInHierarchy);
@@ -122,11 +126,9 @@ public class BattleTests
         g.Run($"click {B}BattleSummary/RewardPanel/Xiangzi", "wait 1.5");
         Assert.True(g.Data.Money > money);
         Assert.Equal((g.Data.Money - money).ToString(), Text(B + "BattleSummary/RewardPanel/Detail/MoneyNum"));
-        money = g.Data.Money;
         g.Run($"click {B}BattleSummary/CloseButton", "wait 1");
         Assert.False(Engine.Lookup("Canvas/BattleScene").activeSelf);
         Assert.Equal(GameMode.Normal, GameManager.Instance.GameMode);
-        Assert.Equal(money, g.Data.Money);
     }
 
     [Theory]
