@@ -33,11 +33,6 @@ namespace UnityEngine
         }
         public static string ToJson(object obj, bool prettyPrint = false) =>
             JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
-        public static void FromJsonOverwrite(string json, object target)
-        {
-            JsonConvert.PopulateObject(json, target, Settings);
-            Cloner.FillNulls(target);
-        }
     }
 
     class UnityContractResolver : DefaultContractResolver

@@ -73,7 +73,6 @@ namespace UnityEngine
         {
             var go = new GameObject(from.name.EndsWith("(Clone)") || parent != null ? from.name : from.name + "(Clone)");
             go.activeSelfFlag = from.activeSelfFlag;
-            go.tag = from.tag;
             map[from] = go;
             RectTransform ft = (RectTransform)from.transform, tt = (RectTransform)go.transform;
             tt.localPosition = ft.localPosition; tt.localRotation = ft.localRotation; tt.localScale = ft.localScale;

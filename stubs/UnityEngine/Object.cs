@@ -24,7 +24,6 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
-        public int GetInstanceID() => base.GetHashCode();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -50,7 +49,6 @@ namespace UnityEngine
             if (t > 0) { Engine.After(t, () => Destroy(obj)); return; }
             Engine.pendingDestroy.Add(obj);
         }
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -71,8 +69,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
     }
 
     public class ScriptableObject : Object
@@ -92,8 +88,6 @@ namespace UnityEngine
         internal bool activeSelfFlag = true;
         internal bool keptOnLoad;
         internal bool isAsset;
-        public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -143,11 +137,6 @@ namespace UnityEngine
             if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return null;
             return AddComponent(type);
         }
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = components.OfType<T>().FirstOrDefault();
-            return component != null;
-        }
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
@@ -192,12 +181,6 @@ namespace UnityEngine
             return parts.Length == 1 ? root : root.transform.Find(string.Join("/", parts.Skip(1))).gameObject;
         }
 
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
-                Engine.CallMessage(mb, methodName, value);
-        }
-        public bool CompareTag(string t) => tag == t;
     }
 
     public class Component : Object
@@ -205,16 +188,12 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
-        public bool CompareTag(string t) => gameObject.CompareTag(t);
     }
 
     public class Behaviour : Component
@@ -271,7 +250,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) => Engine.CancelInvokes(this, methodName);
         public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -296,7 +274,6 @@ namespace UnityEngine
             if (done) return;
             if (waiting is WaitForSeconds && Engine.WaitTime(waiting) < waitUntil) return;
             if (waiting is Coroutine inner && !inner.done) return;
-            if (waiting is CustomYieldInstruction cy && cy.keepWaiting) return;
             waiting = null;
             try
             {
@@ -312,7 +289,6 @@ namespace UnityEngine
                         waitUntil = Engine.WaitTime(w) + w.seconds;
                     }
                     else if (current is Coroutine c) { if (!c.done) waiting = c; else continue; }
-                    else if (current is CustomYieldInstruction cyi) { if (cyi.keepWaiting) waiting = cyi; else continue; }
                     return;
                 }
             }
@@ -330,18 +306,5 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
 }

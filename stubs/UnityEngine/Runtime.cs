@@ -20,7 +20,6 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogException(Exception e) => Write("Exception: ", e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
     }
 
     public static class Time
@@ -30,7 +29,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale = 1;
-        public static int frameCount => Engine.FrameCount;
         internal static void Advance(float frame)
         {
             unscaledDeltaTime = frame;
@@ -46,22 +44,20 @@ namespace UnityEngine
     /// <summary>Answers from the host: a press or release is seen during the next frame only.</summary>
     public static class Input
     {
-        static bool down, up, held;
+        static bool down, up;
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static Vector3 mousePosition;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool anyKeyDown => down || keysDown.Count > 0;
 
-        internal static void SetMouseDown() { down = true; held = true; }
-        internal static void SetMouseUp() { up = true; held = false; }
+        internal static void SetMouseDown() => down = true;
+        internal static void SetMouseUp() => up = true;
         /// <summary>A click anywhere on the screen: pressed this frame and released the next.</summary>
         public static void Click() { down = true; up = true; }
         public static void PressKey(KeyCode key) => keysDown.Add(key);
         internal static void EndFrame() { down = up = false; keysDown.Clear(); }
-        internal static void Reset() { EndFrame(); held = false; mousePosition = Vector3.zero; }
+        internal static void Reset() { EndFrame(); mousePosition = Vector3.zero; }
     }
 
     public static class Screen
@@ -75,8 +71,6 @@ namespace UnityEngine
         static Camera main_;
         public static Camera main => main_ != null ? main_ : main_ = new GameObject("Main Camera").AddComponent<Camera>();
         public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-        public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x, p.y, p.z);
-        public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x, p.y, p.z);
     }
 
     public static class Application
@@ -96,11 +90,8 @@ namespace UnityEngine
             }
             set => persistent = value;
         }
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isPlaying => true;
         public static void Quit() => Engine.QuitRequested = true;
     }
-    public enum RuntimePlatform { WindowsPlayer, Android, LinuxPlayer }
 
     /// <summary>Reads a local file; done one frame after it is made, as a download would be.</summary>
     public class WWW
@@ -114,37 +105,25 @@ namespace UnityEngine
         public bool isDone => Engine.FrameCount > frame;
         public string error => File.Exists(path) ? null : "File not found: " + path;
         public string text => File.Exists(path) ? File.ReadAllText(path) : string.Empty;
-        public byte[] bytes => File.Exists(path) ? File.ReadAllBytes(path) : Array.Empty<byte>();
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class)]
-    public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+    public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; }
 
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Color color = Color.white;
-        public Material() { }
-        public Material(Material source) { if (source != null) { color = source.color; foreach (var kv in source.floats) floats[kv.Key] = kv.Value; } }
         public void SetFloat(string property, float value) => floats[property] = value;
-        public float GetFloat(string property) => floats.TryGetValue(property, out float v) ? v : 0;
     }
 
-    public class Texture2D : Object { public int width, height; }
 
     /// <summary>A blank sprite: the game's art is not here.</summary>
     public class Sprite : Object
     {
-        public Texture2D texture = new Texture2D();
         public Rect rect;
         internal static Sprite Blank(string name) => new Sprite { name = name };
     }
@@ -164,7 +143,6 @@ namespace UnityEngine
         public float pitch = 1;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         public float time;
         public bool isPlaying { get; private set; }
         public void Play()
@@ -175,8 +153,6 @@ namespace UnityEngine
             if (!sources.Contains(this)) sources.Add(this);
         }
         public void Stop() { isPlaying = false; time = 0; }
-        public void Pause() => isPlaying = false;
-        public void PlayOneShot(AudioClip c) { }
         internal static void TickAll()
         {
             foreach (AudioSource s in sources.ToArray())
@@ -197,14 +173,7 @@ namespace UnityEngine
     {
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public bool isKinematic;
-        public Vector3 velocity;
         public void MovePosition(Vector3 p) => position = p;
     }
 
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder;
-        public bool overrideSorting;
-    }
 }

@@ -52,8 +52,6 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         Material mat;
         public Material material { get => mat ??= new Material { name = "Default UI Material" }; set => mat = value; }
-        public bool raycastTarget = true;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
 
     public class MaskableGraphic : Graphic { }
@@ -62,10 +60,8 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public float fillAmount = 1;
-        public bool preserveAspect;
         public Type type;
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public void SetNativeSize() { }
     }
 
     public class Text : MaskableGraphic
@@ -73,13 +69,11 @@ namespace UnityEngine.UI
         public string text = string.Empty;
         public int fontSize = 14;
         public float lineSpacing = 1;
-        public bool supportRichText = true;
     }
 
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         /// <summary>Interactable itself and under no group that forbids it.</summary>
         public bool IsInteractable()
         {
@@ -104,23 +98,17 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : MonoBehaviour
-    {
-        public bool allowSwitchOff;
-    }
 
     public class Toggle : Selectable, IPointerClickHandler
     {
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public ToggleGroup group;
         bool on;
         public bool isOn
         {
             get => on;
             set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
         }
-        public void SetIsOnWithoutNotify(bool value) => on = value;
         public void OnPointerClick(PointerEventData eventData)
         {
             if (isActiveAndEnabled && IsInteractable()) isOn = !isOn;
@@ -129,9 +117,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string> { }
         public class OnChangeEvent : UnityEvent<string> { }
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         string value = string.Empty;
         public string text
@@ -144,7 +130,6 @@ namespace UnityEngine.UI
     public class CanvasScaler : MonoBehaviour
     {
         public float matchWidthOrHeight;
-        public Vector2 referenceResolution = new Vector2(1920, 1080);
     }
 }
 
@@ -183,7 +168,6 @@ namespace UnityEngine.SceneManagement
     {
         public int buildIndex { get; internal set; }
         public string name => buildIndex.ToString();
-        public bool IsValid() => buildIndex >= 0;
     }
 
     public enum LoadSceneMode { Single, Additive }
