@@ -70,8 +70,8 @@ public static partial class GameSetup
         Set(ui, "cardChoose", choose);
 
         CardPool cards = battle.Find("CardPool").gameObject.AddComponent<CardPool>();
-        cards.attackCardPrefab = BattleCard(prefabs, "AttackCard", "攻");
-        cards.defenseCardPrefab = BattleCard(prefabs, "DefenseCard", "防");
+        cards.attackCardPrefab = Card(prefabs, "AttackCard", "攻").gameObject;
+        cards.defenseCardPrefab = Card(prefabs, "DefenseCard", "防").gameObject;
         Transform miji = prefabs.Find("MijiCard");
         SingleMijiCard mijiCard = miji.gameObject.AddComponent<SingleMijiCard>();
         Set(mijiCard, "cardImage", miji.gameObject.AddComponent<Image>());
@@ -103,13 +103,7 @@ public static partial class GameSetup
         LabelledButton(bag, "InventoryButton", "背包");
         Transform bagWindow = bag.Find("InBattleInventoryWindow");
         LabelledButton(bagWindow, "Close", "关闭");
-        Transform bagItem = prefabs.Find("BagItem");
-        bagItem.gameObject.AddComponent<Image>();
-        bagItem.gameObject.AddComponent<Button>();
-        bagItem.Find("Icon").gameObject.AddComponent<Image>();
-        bagItem.Find("Name").gameObject.AddComponent<Text>();
-        bagItem.Find("Number").gameObject.AddComponent<Text>();
-        bagWindow.gameObject.AddComponent<InventoryWindowInBattle>().itemPrefab = bagItem.gameObject;
+        bagWindow.gameObject.AddComponent<InventoryWindowInBattle>().itemPrefab = Labels(prefabs, "BagItem", "Name", "Number").gameObject;
 
         Set(ui, "floatingTextPool", battle.Find("FloatingText").gameObject.AddComponent<FloatingTextPool>());
         Set(ui, "battleSummary", Summary(battle));
@@ -135,15 +129,6 @@ public static partial class GameSetup
         HealthBarInBattle health = bar.gameObject.AddComponent<HealthBarInBattle>();
         Set(health, "isPlayer", isPlayer);
         return health;
-    }
-
-    static GameObject BattleCard(Transform prefabs, string name, string type)
-    {
-        Transform card = prefabs.Find(name);
-        card.gameObject.AddComponent<Image>();
-        card.Find("Type").gameObject.AddComponent<Text>().text = type;
-        Set(card.gameObject.AddComponent<SingleBaseCard>(), "valueText", card.Find("Value").gameObject.AddComponent<Text>());
-        return card.gameObject;
     }
 
     /// <summary>The end panel: lost or won, the chest, the money, the close button.</summary>
