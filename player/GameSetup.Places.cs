@@ -16,7 +16,6 @@ public static partial class GameSetup
         Training(wuGuan, "TiliText", "体力上限");
         Transform hanTan = Window<HanTanWindow>(canvas, "HanTanWindow", WindowType.HanTan, "寒潭");
         Training(hanTan, "NeiliText", "内力上限");
-        Window<ElderWindow>(canvas, "ElderWindow", WindowType.Elder, "神秘老者").Find("Text").gameObject.AddComponent<Text>().text = "老者闭目养神，似乎在等你开口。";
 
         Transform bag = Window<InventoryWindow>(canvas, "InventoryWindow", WindowType.Inventory, "背包");
         bag.GetComponent<InventoryWindow>().itemPrefab = Labels(prefabs, "BagItem", "Name", "Number").gameObject;

@@ -101,8 +101,6 @@ public class UIManager : MonoBase
 
         blackSmithWindow = GetComponentInChildren<BlackSmithWindow>(true);
         blackSmithWindow.Init();
-
-        GetComponentInChildren<ElderWindow>(true).Init();
     }
 
     /// <summary>

@@ -132,13 +132,22 @@ public sealed class PlacesTests : IDisposable
     }
 
     [Fact]
-    public void ElderWindow_OpensAndCloses()
+    public void Elder_PlaysHisDialogue_AndKeepsItInThePool()
     {
         Start(false);
-        Open("OlderButton", "ElderWindow");
-        Assert.Contains("老者", g.Show(win));
-        Click("Close");
-        Assert.StartsWith("nothing", g.Show(win));
+        g.Run("click Canvas/BaseScene/OlderButton");
+        g.Wait(1);
+        Assert.True(g.Talking);
+        Assert.Contains("又来看老夫", g.Show("Canvas/PlotTalk"));
+        g.FinishDialogue();
+        Assert.Equal(GameMode.Normal, GameManager.Instance.GameMode);
+        Assert.DoesNotContain((PlotName)6, g.Data.FinishedPlot);
+        Assert.Contains(PlotSystem.Instance.allAvailableRanStory, p => p.Index == (PlotName)6);
+
+        // The elder is visited for the day: a second click finds no window of his.
+        g.Run("click Canvas/BaseScene/OlderButton");
+        g.Wait(1);
+        Assert.False(g.Talking);
         Assert.Equal(GameMode.Normal, GameManager.Instance.GameMode);
     }
 
