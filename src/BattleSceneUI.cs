@@ -321,7 +321,13 @@ public class BattleSceneUI : MonoBase
         // Stat ticks run at the start of each new turn, before the player's health bar is
         // refreshed and the base cards are dealt.
         gameData.Stats.OnTurnOver(() => { StatUI.OnUpdateStat.Invoke(gameData.Stats, true); });
-        activatedEnemy.stats.OnTurnOver(() => { StatUI.OnUpdateStat.Invoke(activatedEnemy.stats, false); });
+        EntityStat enemyStats = activatedEnemy.stats;
+        enemyStats.OnTurnOver(() => { StatUI.OnUpdateStat.Invoke(enemyStats, false); });
+        // A poison tick that killed the enemy has ended the battle: no new turn is dealt.
+        if (!isActive)
+        {
+            return;
+        }
 
         playerHealthBar.ReduceHealthAnim(gameData.Health, gameData.MaxHealth);
 
@@ -688,11 +694,7 @@ public class BattleSceneUI : MonoBase
                     if (playerCards[i].cardSpecial.Contains(CardSpecial.Cleanse))
                     {
 
-                        // In this matchup and in double defence, Cleanse wipes every stat and
-                        // refreshes the stat UI, while the attacked branches call
-                        // ClearNegativeStat instead.
-                        gameData.Stats.ClearAllStats();
-                        playerStat.UpdateStat(gameData.Stats, true);
+                        gameData.ClearNegativeStat();
                     }
                 }
 
@@ -739,8 +741,7 @@ public class BattleSceneUI : MonoBase
 
                     if (playerCards[i].cardSpecial.Contains(CardSpecial.Cleanse))
                     {
-                        gameData.Stats.ClearAllStats();
-                        playerStat.UpdateStat(gameData.Stats, true);
+                        gameData.ClearNegativeStat();
                     }
                 }
 

@@ -174,28 +174,40 @@ public class BattleTests
     }
 
     [Theory]
-    [InlineData(CardType.Attack, 8, 44, "158/200", false)]
-    [InlineData(CardType.Defense, 6, 62, "178/200", true)]
-    public void DrawBloodHealsByTheHitAndCleanseClearsStats(CardType foe, int foeValue, int health, string enemyHealth, bool strongCleared)
+    [InlineData(CardType.Attack, 8, "57/100", 41, "164/200")]
+    [InlineData(CardType.Defense, 6, "59/100", 59, "182/200")]
+    public void DrawBloodHealsByTheHitAndCleanseClearsOnlyNegativeStats(CardType foe, int foeValue, string bar, int health, string enemyBar)
     {
-        // Against attacks: slot 0 takes 8 and draws back its hit (16 + 2 Strong), slots 1 and 2 take
-        // 8; Cleanse in slot 1 clears the negative stats only. Against defence: 18 - 6 drawn back,
-        // and Cleanse clears every stat, Strong too, so slot 2 hits 10 - 6.
+        // Weak 1 outweighs Strong 2 until Cleanse in slot 1 takes Weak and Poisoned and leaves
+        // Strong: slot 0 hits 16 - 1 and draws it back (the bar right after it), slot 1 hits
+        // 10 - 1, slot 2 hits 10 + 2; each less the foe's defence, or each taking its attack.
         using GameRunner g = Fight(9, CardType.Attack, 10, foe, foeValue, "K006", "K007");
         g.Data.GetStat(StatType.Poisoned, 3);
+        g.Data.GetStat(StatType.Weak, 1);
         g.Data.GetStat(StatType.Strong, 2);
         FillSlots(g);
         Attack(g);
         Drop(g, Hand("血影刀法"), 0);
         Drop(g, Hand("清心诀"), 1);
-        Assert.Equal("16", Text(B + "PlayerCards/Slot0/AttackCard(Clone)/Value"));
-        Attack(g);
+        g.Run($"click {B}PlayerCards/AttackButton", "wait 0.5");
+        Assert.Equal(bar, Text(B + "PlayerHealthBar/Value"));
         g.Wait(5);
         Assert.Equal(health, g.Data.Health);
-        Assert.Equal(health + "/100", Text(B + "PlayerHealthBar/Value"));
-        Assert.Equal(enemyHealth, Text(B + "EnemyHealthBar/Value"));
+        Assert.Equal(enemyBar, Text(B + "EnemyHealthBar/Value"));
         Assert.False(g.Data.Stats.stats.ContainsKey(StatType.Poisoned));
-        Assert.Equal(strongCleared, !g.Data.Stats.stats.ContainsKey(StatType.Strong));
+        Assert.False(g.Data.Stats.stats.ContainsKey(StatType.Weak));
+        Assert.True(g.Data.Stats.stats.ContainsKey(StatType.Strong));
+    }
+
+    [Fact]
+    public void AnEnemyDeadOfPoisonAtTheTurnStartIsAWin()
+    {
+        using GameRunner g = Fight(3, CardType.Defense, 5, CardType.Defense, 6);
+        EventCode.EnemyGettingStat(StatType.Poisoned, 500);
+        Turn(g);
+        Assert.True(Engine.Lookup(B + "BattleSummary/RewardPanel").activeInHierarchy);
+        Assert.False(g.LogHas("Exception"));
+        Assert.Equal(0, HandCount());
     }
 
     [Fact]
