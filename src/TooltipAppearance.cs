@@ -1,12 +1,13 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
 /// The shared tooltip box. It shows one text beside the object that asked, with an optional
-/// confirm button that runs the callback set last.
+/// confirm button that runs the callback set last. It hides when the pointer leaves it.
 /// </summary>
-public class TooltipAppearance : MonoBehaviour
+public class TooltipAppearance : MonoBehaviour, IPointerExitHandler
 {
     private Text tipText;
     private Button confirmButton;
@@ -40,6 +41,11 @@ public class TooltipAppearance : MonoBehaviour
     public void Hide()
     {
         tipText.transform.parent.gameObject.SetActive(false);
+    }
+
+    public void OnPointerExit(PointerEventData eventData)
+    {
+        Hide();
     }
 
     public void SetConfirmCallBack(Action callBack)

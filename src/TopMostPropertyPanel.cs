@@ -212,12 +212,7 @@ public class TopMostPropertyPanel : MonoBase
             case "OnClickOpenWindow":
                 // A window already visited opens directly; otherwise any plot runs first and the
                 // window opens in its callback.
-                if (GameManager.Instance.tempDataBlock.visitedWindow.Contains((WindowType)args))
-                {
-                    SendEvent("OpenWindow",args);
-                    return;
-                }
-                PlotSystem.Instance.TryRunPlot((WindowType)args, () =>
+                Action openWindow = () =>
                 {
                     SendEvent("OpenWindow",args);
                     // The Elder window opens without switching the game mode.
@@ -225,7 +220,13 @@ public class TopMostPropertyPanel : MonoBase
                     {
                         GameManager.Instance.ChangeGameMode(GameMode.Window);
                     }
-                });
+                };
+                if (GameManager.Instance.tempDataBlock.visitedWindow.Contains((WindowType)args))
+                {
+                    openWindow();
+                    return;
+                }
+                PlotSystem.Instance.TryRunPlot((WindowType)args, openWindow);
                 break;
             case "OnCloseWindow":
                 GameManager.Instance.ChangeGameMode(GameMode.Normal);

@@ -145,6 +145,39 @@ public class DayTests
     }
 
     [Fact]
+    public void PlaceReopenedAfterItsPlot_IsInWindowMode_AndOtherPlacesWait()
+    {
+        using var game = new GameRunner();
+        game.NewGame();
+        game.FinishDialogue();
+        Sleep(game);
+        game.FinishDialogue();
+        game.Run("click Canvas/BaseScene/MarketButton");
+        game.Wait(1);
+        Assert.True(game.Talking);
+        game.FinishDialogue();
+        game.Run("click Canvas/BaseScene/MarketButton");
+        Assert.Contains("MarketWindow", game.Show("Canvas"));
+        Assert.Equal(GameMode.Window, GameManager.Instance.GameMode);
+        game.Run("click Canvas/BaseScene/WuGuanButton");
+        Assert.DoesNotContain("WuGuanWindow", game.Show("Canvas"));
+    }
+
+    [Fact]
+    public void StatIconTooltip_ShowsOnClick_AndGoesWhenThePointerLeavesIt()
+    {
+        using var game = new GameRunner();
+        game.NewGame();
+        game.FinishDialogue();
+        game.Data.GetStat(StatType.Filled, 10);
+        game.Run("click Canvas/TopMostProperties/CharacterStatUI/Stat0");
+        Assert.Contains("饱腹", game.Show("Canvas_Overlay/ToolTipModule/Panel"));
+        Assert.DoesNotContain("ConfirmButton", game.Show("Canvas_Overlay/ToolTipModule/Panel"));
+        game.Run("exit Canvas_Overlay/ToolTipModule/Panel");
+        Assert.StartsWith("nothing", game.Show("Canvas_Overlay/ToolTipModule/Panel"));
+    }
+
+    [Fact]
     public void WarningMessagesStackAndEachLeavesAfterThreeSeconds()
     {
         using var game = new GameRunner();
