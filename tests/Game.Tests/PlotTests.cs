@@ -159,7 +159,7 @@ public sealed class PlotTests : IDisposable
         Start();
         g.Run("type NormalCheat/dayInput 4", "call NormalCheat.JumpDay");
         g.FinishDialogue();
-        Plot_Random plot = PlotSystem.Instance.allAvailableRanStory.Single();
+        Plot_Random plot = PlotSystem.Instance.allAvailableRanStory.Single(p => p.Index == PlotName.铁匠试刀);
         plot.repeatable = true;
         Visit("BlackSmithButton");
         Assert.StartsWith("铁匠铺里", Line);
@@ -207,7 +207,7 @@ public sealed class PlotTests : IDisposable
         var copy = Resources.Load<Plot_MultipleSeg>("Plots/Series/Plot_Series_孤儿小偷");
         copy.Index = PlotName.豹子皮;
         Started(copy, 0);
-        Plot_Random random = PlotSystem.Instance.allAvailableRanStory.Single();
+        Plot_Random random = PlotSystem.Instance.allAvailableRanStory.Single(p => p.Index == PlotName.铁匠试刀);
         random.triggerCondition.minDay = 2;
         random.triggerCondition.locations.Add(WindowType.Market);
 
@@ -231,7 +231,7 @@ public sealed class PlotTests : IDisposable
         g.FinishDialogue();
         Visit("MarketButton");
         g.FinishDialogue();
-        Plot_Random random = PlotSystem.Instance.allAvailableRanStory.Single();
+        Plot_Random random = PlotSystem.Instance.allAvailableRanStory.Single(p => p.Index == PlotName.铁匠试刀);
         random.triggerCondition.minDay = 2;
         random.triggerCondition.locations = new List<WindowType> { WindowType.Market, WindowType.Crafting };
         Visit("MarketButton");
