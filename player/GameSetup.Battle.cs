@@ -16,6 +16,7 @@ public static partial class GameSetup
         Transform prefabs = Root("BattlePrefabs").transform;
         Transform battle = canvas.Find("BattleScene");
         BattleSceneUI ui = battle.gameObject.AddComponent<BattleSceneUI>();
+        FullScreen(battle);
 
         Transform monster = prefabs.Find("Monster");
         monster.gameObject.AddComponent<Image>();
@@ -136,6 +137,7 @@ public static partial class GameSetup
     {
         Transform panel = battle.Find("BattleSummary");
         BattleSummary summary = panel.gameObject.AddComponent<BattleSummary>();
+        FullScreen(panel);
         Set(summary, "closeButton", LabelledButton(panel, "CloseButton", "离开").GetComponent<Button>());
         panel.Find("LostPanel/Text").gameObject.AddComponent<Text>().text = "战斗失败";
         Set(summary, "lostPanel", panel.Find("LostPanel").gameObject);

@@ -70,6 +70,7 @@ public static partial class GameSetup
         cheat.AddComponent<NormalCheat>();
 
         GameObject overlay = Root("Canvas_Overlay");
+        overlay.AddComponent<Canvas>().sortingOrder = 1;
         BlackScreen(overlay.transform, "BlackScreen");
         Transform tooltip = overlay.transform.Find("ToolTipModule");
         tooltip.Find("Panel/Text").gameObject.AddComponent<Text>();
@@ -110,6 +111,7 @@ public static partial class GameSetup
         plots.allAvailableRanStory = new List<Plot_Random>(Resources.LoadAll<Plot_Random>("Plots/Random"));
         Transform talk = canvas.transform.Find("PlotTalk");
         talk.gameObject.AddComponent<CanvasGroup>();
+        FullScreen(talk);
         talk.Find("ChoosePanelPack/Title").gameObject.AddComponent<Text>();
         for (int i = 0; i < 3; i++)
         {
@@ -121,6 +123,8 @@ public static partial class GameSetup
 
         BuildPlaces(canvas.transform);
         BuildBattle(canvas.transform, overlay.transform);
+        // The dialogue draws above the places and the battle.
+        talk.SetAsLastSibling();
         Set(canvas.AddComponent<UIManager>(), "battleSceneUI", canvas.transform.Find("BattleScene").GetComponent<BattleSceneUI>());
 
         sprites.SetActive(true);
@@ -170,6 +174,16 @@ public static partial class GameSetup
         panel.gameObject.AddComponent<CanvasGroup>();
         panel.Find("Text").gameObject.AddComponent<Text>();
         panel.gameObject.AddComponent<BlackScreenCtrl>();
+        FullScreen(panel);
+    }
+
+    /// <summary>A panel that fills the screen in the game, taking the pointer from what it covers.</summary>
+    static void FullScreen(Transform panel)
+    {
+        panel.gameObject.AddComponent<Image>();
+        RectTransform rect = (RectTransform)panel;
+        rect.anchorMin = Vector2.zero;
+        rect.anchorMax = Vector2.one;
     }
 
     /// <summary>The six stat icons of a StatUI, each with its stack count, tooltip and click.</summary>

@@ -64,6 +64,11 @@ public static class Program
         {
             return "no object at " + path;
         }
+        GameObject cover = go.activeInHierarchy ? Engine.CoveredBy(go) : null;
+        if (cover != null)
+        {
+            return path + " is covered by " + Engine.PathOf(cover.transform);
+        }
         return send(go) ? string.Empty : "nothing at " + path + " takes it";
     }
 
@@ -151,7 +156,7 @@ public static class Program
         sb.AppendLine();
         foreach (Transform child in t)
         {
-            Describe(child, child.gameObject.name, depth + 1, sb);
+            Describe(child, Engine.PathName(child), depth + 1, sb);
         }
     }
 }

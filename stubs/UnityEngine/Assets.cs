@@ -69,7 +69,6 @@ namespace UnityEngine
     {
         internal int frame = Engine.FrameCount;
         public bool isDone => Engine.FrameCount > frame;
-        public float progress => isDone ? 1 : 0;
     }
 
     public class ResourceRequest : AsyncOperation

@@ -76,7 +76,7 @@ namespace UnityEngine
             map[from] = go;
             RectTransform ft = (RectTransform)from.transform, tt = (RectTransform)go.transform;
             tt.localPosition = ft.localPosition; tt.localRotation = ft.localRotation; tt.localScale = ft.localScale;
-            tt.sizeDelta = ft.sizeDelta; tt.pivot = ft.pivot; tt.anchorMin = ft.anchorMin; tt.anchorMax = ft.anchorMax;
+            tt.sizeDelta = ft.sizeDelta; tt.anchorMin = ft.anchorMin; tt.anchorMax = ft.anchorMax;
             map[ft] = tt;
             if (parent != null) go.transform.SetParent(parent, false);
             foreach (Component c in from.components.Skip(1))

@@ -146,19 +146,41 @@ namespace UnityEngine
             return AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
-        /// <summary>The object at a path from a root ("Canvas/BaseScene/SleepButton"), active or not, without creating it.</summary>
+        /// <summary>
+        /// The object at a path from a root ("Canvas/BaseScene/SleepButton"), active or not, without
+        /// creating it. "Name" is the first child of that name, "Name#2" the second.
+        /// </summary>
         public static GameObject Lookup(string path)
         {
             string[] parts = path.Trim('/').Split('/');
             foreach (GameObject root in roots.ToArray().OrderBy(r => r.activeInHierarchy ? 0 : 1))
             {
                 if (root.isAsset || root.name != parts[0]) continue;
-                if (parts.Length == 1) return root;
-                Transform t = root.transform.FindExisting(string.Join("/", parts.Skip(1)));
+                Transform t = root.transform;
+                foreach (string part in parts.Skip(1).Where(p => p.Length > 0))
+                    if ((t = Child(t, part)) == null) break;
                 if (t != null) return t.gameObject;
             }
             return null;
         }
+
+        static Transform Child(Transform parent, string part)
+        {
+            int hash = part.LastIndexOf('#'), n = 1;
+            if (hash > 0 && int.TryParse(part.Substring(hash + 1), out n)) part = part.Substring(0, hash);
+            else n = 1;
+            return parent.children.Where(c => c.gameObject.name == part).Skip(n - 1).FirstOrDefault();
+        }
+
+        /// <summary>The object's name in a path: a second or later child of the same name is "Name#2", "Name#3".</summary>
+        public static string PathName(Transform t)
+        {
+            string name = t.gameObject.name;
+            int n = t.parent == null ? 1 : t.parent.children.TakeWhile(c => c != t).Count(c => c.gameObject.name == name) + 1;
+            return n == 1 ? name : name + "#" + n;
+        }
+
+        public static string PathOf(Transform t) => t.parent == null ? PathName(t) : PathOf(t.parent) + "/" + PathName(t);
 
         public static IReadOnlyList<GameObject> Roots => roots.Where(r => !r.isAsset).ToList();
 
@@ -249,8 +271,6 @@ namespace UnityEngine
             timers.Add(new Timer { at = Time.time + delay, action = action, owner = owner, method = method });
         internal static void CancelInvokes(MonoBehaviour owner, string method) =>
             timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            timers.Any(t => t.owner == (object)owner && t.method == method);
         internal static float WaitTime(object wait) => Time.time;
 
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -289,22 +309,36 @@ namespace UnityEngine
 
         // ---- input from the host ----
 
-        static GameObject pressed;
+        /// <summary>True when a pointer reaches the object: active, no parent group blocks raycasts, and no panel covers it.</summary>
+        public static bool Reachable(GameObject go) => go != null && go.activeInHierarchy && RaycastsOn(go) && CoveredBy(go) == null;
 
-        /// <summary>True when a pointer reaches the object: active, and no parent group blocks raycasts.</summary>
-        public static bool Reachable(GameObject go)
+        static bool RaycastsOn(GameObject go)
         {
-            if (go == null || !go.activeInHierarchy) return false;
             for (Transform t = go.transform; t != null; t = t.parent)
                 foreach (CanvasGroup g in t.gameObject.components.OfType<CanvasGroup>())
                     if (!g.blocksRaycasts) return false;
             return true;
         }
 
+        /// <summary>
+        /// The panel drawn above the object that takes the pointer, or null: an active Image with
+        /// raycastTarget that stretches over its canvas, with raycasts on. Canvases draw by
+        /// sortingOrder, then the order they were made; within one, later objects draw above.
+        /// </summary>
+        public static GameObject CoveredBy(GameObject go)
+        {
+            List<GameObject> drawn = roots.Where(r => !r.isAsset && r.activeInHierarchy)
+                .OrderBy(r => r.components.OfType<Canvas>().Select(c => c.sortingOrder).FirstOrDefault())
+                .SelectMany(Walk).Where(g => g.activeInHierarchy).ToList();
+            return drawn.Skip(drawn.IndexOf(go) + 1).FirstOrDefault(g =>
+                g.components.OfType<UI.Image>().Any(i => i.enabled && i.raycastTarget) && g.transform is RectTransform r
+                && r.anchorMin == Vector2.zero && r.anchorMax == Vector2.one && RaycastsOn(g));
+        }
+
         static bool Send<T>(GameObject go, Action<T, PointerEventData> send) where T : class
         {
             if (!Reachable(go)) return false;
-            var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, pointerPress = pressed };
+            var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 T[] handlers = t.gameObject.components.Where(c => c is T && (c is not Behaviour b || b.enabled)).Cast<T>().ToArray();
@@ -321,17 +355,11 @@ namespace UnityEngine
         }
         public static bool PointerDown(GameObject go)
         {
-            pressed = go;
             Input.SetMouseDown();
             return Send<IPointerDownHandler>(go, (h, d) => h.OnPointerDown(d));
         }
         public static bool PointerEnter(GameObject go) => Send<IPointerEnterHandler>(go, (h, d) => h.OnPointerEnter(d));
         public static bool PointerExit(GameObject go) => Send<IPointerExitHandler>(go, (h, d) => h.OnPointerExit(d));
-        public static void PointerUp()
-        {
-            Input.SetMouseUp();
-            if (pressed != null) Send<IPointerUpHandler>(pressed, (h, d) => h.OnPointerUp(d));
-            pressed = null;
-        }
+        public static void PointerUp() => Input.SetMouseUp();
     }
 }

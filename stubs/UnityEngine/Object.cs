@@ -43,10 +43,9 @@ namespace UnityEngine
         }
         static GameObject GameObjectOf(Object o) => o as GameObject ?? (o as Component)?.gameObject;
 
-        public static void Destroy(Object obj, float t = 0)
+        public static void Destroy(Object obj)
         {
             if (obj is null) return;
-            if (t > 0) { Engine.After(t, () => Destroy(obj)); return; }
             Engine.pendingDestroy.Add(obj);
         }
 
@@ -98,16 +97,11 @@ namespace UnityEngine
             components.Add(new RectTransform { gameObject = this });
             Engine.AddRoot(this);
         }
-        public GameObject(string name, params Type[] types) : this(name)
-        {
-            foreach (Type t in types) AddComponent(t);
-        }
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => !destroyed && !isAsset && activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public void SetActive(bool value)
         {
@@ -246,9 +240,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) =>
             Engine.After(time, () => { if (this != null) Engine.CallMessage(this, methodName, null); }, this, methodName);
-        public void CancelInvoke() => Engine.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvokes(this, methodName);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
 
     }
 

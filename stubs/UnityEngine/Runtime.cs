@@ -25,7 +25,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale = 1;
@@ -33,10 +32,9 @@ namespace UnityEngine
         {
             unscaledDeltaTime = frame;
             deltaTime = frame * timeScale;
-            unscaledTime += frame;
             time += deltaTime;
         }
-        internal static void Reset() { time = unscaledTime = deltaTime = unscaledDeltaTime = 0; timeScale = 1; }
+        internal static void Reset() { time = deltaTime = unscaledDeltaTime = 0; timeScale = 1; }
     }
 
     public enum KeyCode { None, Space, Escape, Return, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
@@ -103,7 +101,6 @@ namespace UnityEngine
             path = url.StartsWith("file://") ? url.Substring(7) : url;
         }
         public bool isDone => Engine.FrameCount > frame;
-        public string error => File.Exists(path) ? null : "File not found: " + path;
         public string text => File.Exists(path) ? File.ReadAllText(path) : string.Empty;
     }
 
@@ -124,7 +121,6 @@ namespace UnityEngine
     /// <summary>A blank sprite: the game's art is not here.</summary>
     public class Sprite : Object
     {
-        public Rect rect;
         internal static Sprite Blank(string name) => new Sprite { name = name };
     }
 
@@ -172,7 +168,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 p) => position = p;
     }
 

@@ -17,8 +17,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) Engine.Guard(() => a()); }
     }
 
@@ -26,8 +24,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg) { foreach (UnityAction<T0> a in listeners.ToArray()) Engine.Guard(() => a(arg)); }
     }
 }
@@ -39,7 +35,12 @@ namespace UnityEngine
         public float alpha = 1;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
+    }
+
+    /// <summary>Only the draw order of root canvases: a higher sortingOrder draws above.</summary>
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder;
     }
 }
 
@@ -50,6 +51,7 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
+        public bool raycastTarget = true;
         Material mat;
         public Material material { get => mat ??= new Material { name = "Default UI Material" }; set => mat = value; }
     }
@@ -60,8 +62,6 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public float fillAmount = 1;
-        public Type type;
-        public enum Type { Simple, Sliced, Tiled, Filled }
     }
 
     public class Text : MaskableGraphic
@@ -80,10 +80,7 @@ namespace UnityEngine.UI
             if (!interactable) return false;
             for (Transform t = transform; t != null; t = t.parent)
                 foreach (CanvasGroup g in t.gameObject.GetComponents<CanvasGroup>())
-                {
                     if (!g.interactable) return false;
-                    if (g.ignoreParentGroups) return true;
-                }
             return true;
         }
     }
@@ -138,7 +135,6 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 
@@ -151,9 +147,6 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position;
-        public GameObject pointerPress;
-        public InputButton button;
-        public enum InputButton { Left, Right, Middle }
     }
 
     public class EventSystem : MonoBehaviour
@@ -167,7 +160,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex { get; internal set; }
-        public string name => buildIndex.ToString();
     }
 
     public enum LoadSceneMode { Single, Additive }

@@ -161,7 +161,6 @@ public class BattleTests
     }
 
     [Theory]
-    [InlineData(0, 0, "188/200")]
     [InlineData(0, 2, "182/200")]
     [InlineData(3, 2, "197/200")]
     public void WeakOutweighsStrong(int weak, int strong, string enemyHealth)

@@ -106,6 +106,7 @@ public class DayTests
         Sleep(game);
         Assert.Equal(35, game.Data.Health);
         Assert.Equal(0, game.Data.Hunger);
+        game.FinishDialogue();
 
         game.Data.Hunger = 50;
         game.Data.GetStat(StatType.Filled, 10);
@@ -175,6 +176,19 @@ public class DayTests
         Assert.DoesNotContain("ConfirmButton", game.Show("Canvas_Overlay/ToolTipModule/Panel"));
         game.Run("exit Canvas_Overlay/ToolTipModule/Panel");
         Assert.StartsWith("nothing", game.Show("Canvas_Overlay/ToolTipModule/Panel"));
+    }
+
+    [Fact]
+    public void BattleScreenCoversTheHub_SleepIsRefusedAndTheDayStays()
+    {
+        using var game = new GameRunner();
+        game.NewGame();
+        game.FinishDialogue();
+        game.Run("call BattleSceneUI.StartBattle 11", "wait 2");
+        Assert.Equal("Canvas/BaseScene/SleepButton is covered by Canvas/BattleScene", game.Run("click Canvas/BaseScene/SleepButton"));
+        game.Wait(10);
+        Assert.Equal(1, game.Data.CurrentDay);
+        Assert.Equal(GameMode.Battle, GameManager.Instance.GameMode);
     }
 
     [Fact]

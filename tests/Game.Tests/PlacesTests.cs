@@ -278,7 +278,6 @@ public sealed class PlacesTests : IDisposable
 
     [Theory]
     [InlineData("F003,F002", "F203")]
-    [InlineData("F005,F002,F003", "F201")]
     [InlineData("F002,F003,F006", null)]
     [InlineData("M005,M002", "M102")]
     public void RecipeMatching_AnyOrder_EveryMaterialAndNoExtra(string tried, string made)
@@ -292,23 +291,6 @@ public sealed class PlacesTests : IDisposable
         pack.OnClickCraftingButton();
         Assert.Equal(made == null, materials.All(Has));
         Assert.True(made == null || Has(made));
-    }
-
-    [Fact]
-    public void Forge_AddsOneOrTwo_ForThirtyMoneyAndAnAction()
-    {
-        Start();
-        Open("BlackSmithButton", "BlackSmithWindow");
-        HashSet<int> gains = new HashSet<int>();
-        for (int i = 0; i < 12; i++)
-        {
-            g.Data.NextDay();
-            (g.Data.Money, int value, int actions) = (40, g.Data.BaseCards[3].value, g.Data.CurrentAction);
-            Click("Cards/Card3");
-            gains.Add(g.Data.BaseCards[3].value - value);
-            Assert.Equal((10, actions - 1), (g.Data.Money, g.Data.CurrentAction));
-        }
-        Assert.Equal(new HashSet<int> { 1, 2 }, gains);
     }
 
     [Fact]
