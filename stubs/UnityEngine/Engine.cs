@@ -167,8 +167,7 @@ namespace UnityEngine
         static Transform Child(Transform parent, string part)
         {
             int hash = part.LastIndexOf('#'), n = 1;
-            if (hash > 0 && int.TryParse(part.Substring(hash + 1), out n)) part = part.Substring(0, hash);
-            else n = 1;
+            if (hash > 0 && int.TryParse(part.Substring(hash + 1), out int k)) (n, part) = (k, part.Substring(0, hash));
             return parent.children.Where(c => c.gameObject.name == part).Skip(n - 1).FirstOrDefault();
         }
 
