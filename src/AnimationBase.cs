@@ -291,12 +291,16 @@ public class AnimationBase : Singleton<AnimationBase>
     /// </summary>
     public void HoneyCombShapeFoldAnim(Transform core, List<Transform> outsideShapes, float durationPerExpand, float durationBetween, bool isNeedAnim = true, Action action = null)
     {
-        // Without animation, the tiles snap to the core and the callback is not invoked.
+        // Without animation, the tiles snap to the core and the callback is invoked at once.
         if (!isNeedAnim)
         {
             foreach (var item in outsideShapes)
             {
                 item.transform.position = core.transform.position;
+            }
+            if (action != null)
+            {
+                action();
             }
         }
         else
@@ -451,42 +455,42 @@ public class AnimationBase : Singleton<AnimationBase>
                 {
                     // For example, with a canvas 1920 wide and a panel 400 wide, sliding out gives
                     // x = −1160 and sliding in gives x = −760.
-                    endPos = new Vector2(-canvasScale.x / 2 - width / 2, transform.position.y);
+                    endPos = new Vector2(-canvasScale.x / 2 - width / 2, transform.localPosition.y);
                 }
                 else
                 {
-                    endPos = new Vector2(-canvasScale.x / 2 + width / 2, transform.position.y);
+                    endPos = new Vector2(-canvasScale.x / 2 + width / 2, transform.localPosition.y);
                 }
                 break;
             case SlideType.Right:
                 if (isOut)
                 {
-                    endPos = new Vector2(canvasScale.x / 2 + width / 2, transform.position.y);
+                    endPos = new Vector2(canvasScale.x / 2 + width / 2, transform.localPosition.y);
                 }
                 else
                 {
-                    endPos = new Vector2(canvasScale.x / 2 - width / 2, transform.position.y);
+                    endPos = new Vector2(canvasScale.x / 2 - width / 2, transform.localPosition.y);
                 }
                 break;
             case SlideType.Up:
                 Debug.Log(height + "  " + canvasScale.y);
                 if (isOut)
                 {
-                    endPos = new Vector2(transform.position.x, canvasScale.y / 2 + height / 2);
+                    endPos = new Vector2(transform.localPosition.x, canvasScale.y / 2 + height / 2);
                 }
                 else
                 {
-                    endPos = new Vector2(transform.position.x, canvasScale.y / 2 - height / 2);
+                    endPos = new Vector2(transform.localPosition.x, canvasScale.y / 2 - height / 2);
                 }
                 break;
             case SlideType.Down:
                 if (isOut)
                 {
-                    endPos = new Vector2(transform.position.x, -canvasScale.y / 2 - height / 2);
+                    endPos = new Vector2(transform.localPosition.x, -canvasScale.y / 2 - height / 2);
                 }
                 else
                 {
-                    endPos = new Vector2(transform.position.x, -canvasScale.y / 2 + height / 2);
+                    endPos = new Vector2(transform.localPosition.x, -canvasScale.y / 2 + height / 2);
                 }
                 break;
             default:
@@ -496,8 +500,8 @@ public class AnimationBase : Singleton<AnimationBase>
         {
             if (InBackSlideMode)
             {
-                // DOLocalMove is used here because endPos is in the parent's local space. The y or
-                // x value copied from transform.position is in world units, however.
+                // DOLocalMove is used here because endPos is in the parent's local space, as is
+                // the y or x value kept from transform.localPosition.
                 transform.DOLocalMove(endPos, duration, false).SetUpdate(true).SetAutoKill(true).SetEase(Ease.InBack).OnComplete(() => { action(); });
             }
             else
@@ -660,6 +664,7 @@ public class AnimationBase : Singleton<AnimationBase>
                     else
                     {
                         expandLists[i].transform.position = core.position;
+                        action?.Invoke();
                     }
 
                 }

@@ -149,8 +149,8 @@ public class BaseScene : MonoBase
 
 
         // Restoring from save passes false, so the list is not appended to again and no unlock
-        // message is shown on load.
-        foreach (var w in gameData.UnlockedButtons)
+        // message is shown on load. A copy is walked, since the market's unlock removes Elder.
+        foreach (var w in gameData.UnlockedButtons.ToArray())
         {
             UnlockButton(w,false);
         }

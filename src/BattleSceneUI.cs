@@ -494,10 +494,13 @@ public class BattleSceneUI : MonoBase
                     }
                     playerHealthBar.ReduceHealthAnim(gameData.Health, gameData.MaxHealth);
                 }
-                // The player's attack still lands even when the shield took the enemy's hit, and
-                // it is not clamped: with a Weak larger than the card value the result can be
-                // negative.
+                // The player's attack still lands even when the shield took the enemy's hit; with
+                // a Weak larger than the card value it deals 0.
                 int dmgToEnemy = DealtDmg(playerCards[i].Value, gameData.Stats, activatedEnemy.stats);
+                if (dmgToEnemy <= 0)
+                {
+                    dmgToEnemy = 0;
+                }
 
                 Debug.Log(activatedEnemy.enemyInfo.name + "受到伤害" + dmgToEnemy);
                 PlayerDealCardDmgAct(dmgToEnemy);
@@ -524,15 +527,14 @@ public class BattleSceneUI : MonoBase
                     }
                 }
 
-                // The enemy card's enemyDebuff is also routed through EnemyGettingStat, the same
-                // call used for the player card's debuffs on the enemy.
+                // The enemy card's enemyDebuff goes to its opponent, the player.
                 if (enemyCards[i].enemyDebuff.Count > 0)
                 {
 
                     foreach (var stat in enemyCards[i].enemyDebuff)
                     {
 
-                        EventCode.EnemyGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
                     }
 
                 }
@@ -617,7 +619,7 @@ public class BattleSceneUI : MonoBase
 
                     foreach (var stat in enemyCards[i].enemyDebuff)
                     {
-                        EventCode.EnemyGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
                     }
 
                 }
@@ -679,7 +681,7 @@ public class BattleSceneUI : MonoBase
 
                     foreach (var stat in enemyCards[i].enemyDebuff)
                     {
-                        EventCode.EnemyGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
                     }
 
                 }
@@ -732,7 +734,7 @@ public class BattleSceneUI : MonoBase
 
                     foreach (var stat in enemyCards[i].enemyDebuff)
                     {
-                        EventCode.EnemyGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
                     }
 
                 }

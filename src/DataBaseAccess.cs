@@ -53,6 +53,12 @@ public class DataBaseAccess : Singleton<DataBaseAccess>
 
         DialogEvent loadedData = JsonUtility.FromJson<DialogEvent>(dataAsJson);
 
+        if (loadedData == null || loadedData.dialogE == null)
+        {
+            Debug.LogError("Dialog Database Loaded Fail");
+            yield break;
+        }
+
         List<Dialogue> tmpDialogs = loadedData.dialogE;
 
         foreach (Dialogue dialog in tmpDialogs)

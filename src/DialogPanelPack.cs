@@ -67,7 +67,10 @@ public class DialogPanelPack : MonoBehaviour
 
     IEnumerator CheckFinish()
     {
-        yield return null;
+        while (!IsFinishTyping())
+        {
+            yield return null;
+        }
         ShowFinishHint();
     }
     public bool IsFinishTyping()

@@ -119,8 +119,8 @@ public class EventManager : MonoBehaviour
         }
 
         List<MonoBase> monos = registedEvents[code];
-        // When one listener is left, the whole entry for the code is removed.
-        if (monos.Count == 1)
+        // When the listener is the only one left, the whole entry for the code is removed.
+        if (monos.Count == 1 && monos.Contains(mono))
         {
             registedEvents.Remove(code);
             return;

@@ -74,12 +74,17 @@ public class HealthBarInBattle : MonoBase
     }
 
     /// <summary>
-    /// Both bars grow together, and the callback runs at once rather than after the 0.5 s tween.
+    /// Both bars grow together, and the callback runs at once rather than after the 0.5 s tween. A
+    /// pending reduce is stopped, so its trailing bar does not drop back to the older value.
     /// </summary>
     public void AddHealthAnim(int currentHealth, int maxHealth, Action action = null)
     {
         float ratio = (float)currentHealth / (float)maxHealth;
         value.text = currentHealth + "/" + maxHealth;
+        if (barAnimCoroutine != null)
+        {
+            StopCoroutine(barAnimCoroutine);
+        }
         fillBar.DOFillAmount(ratio, 0.5f);
         readyToReduceBar.DOFillAmount(ratio, 0.5f);
         if (action != null)
@@ -116,11 +121,11 @@ public class HealthBarInBattle : MonoBase
                     // takes the reduce path.
                     if ((float)a.currentHealth / (float)a.maxHealth > fillBar.fillAmount)
                     {
-                        AddHealthAnim(a.currentHealth, a.maxHealth);
+                        AddHealthAnim(a.currentHealth, a.maxHealth, a.finishAnimAct);
                     }
                     else
                     {
-                        ReduceHealthAnim(a.currentHealth, a.maxHealth);
+                        ReduceHealthAnim(a.currentHealth, a.maxHealth, a.finishAnimAct);
                     }
                 }
                 break;

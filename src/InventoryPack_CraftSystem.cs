@@ -220,6 +220,7 @@ public class InventoryPack_CraftSystem : MonoBehaviour
                 // 第i个slot没有物品
                 itemNumbers[i].text = string.Empty;
                 allItemImages[i].sprite = SpriteManager.Instance.Blank;
+                ChangeFrame(i, false);
             }
         }
         pageNumText.text = $"第{currentPage + 1}页";

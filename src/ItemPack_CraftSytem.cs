@@ -55,6 +55,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
     Text desText;
     // 是否有效组合
     bool correntCombination = true;
+    Coroutine crossCoroutine;
 
 
     /// <summary>
@@ -98,8 +99,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
         desText.text = targetItem.description;
         // 计数
         int index = 0;
-        // Becomes false as soon as any material is not owned; owning one of each is enough, counts
-        // are not checked here.
+        // Becomes false as soon as any material is owned fewer times than the recipe lists it.
         bool isCorrect = true;
         foreach(var itemId in targetItem.craftingMat)
         {
@@ -108,7 +108,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
             images[index].color = backGroundImage[index].color = StaticData.Alpha0Color;
             images[index].DOFade(1, 0.5f);
             backGroundImage[index].DOFade(1, 0.5f);
-            if (!gameData.OwnedItems.ContainsKey(itemId))
+            if (gameData.OwnedItems.GetValueOrDefault(itemId) < targetItem.craftingMat.FindAll(m => m == itemId).Count)
             {
                 isCorrect = false;
                 if(!imageCover[index].gameObject.activeSelf)
@@ -259,10 +259,13 @@ public class ItemPack_CraftSytem : MonoBehaviour
         // 不正确就播放定时动画
         if(!correntCombination)
         {
-            // StopCoroutine with a newly created enumerator does not stop the one already running,
-            // so rapid clicks can overlap the cross flash.
-            StopCoroutine(ShowUnCorretCombination());
-            StartCoroutine(ShowUnCorretCombination());
+            // The running flash is stopped, so rapid clicks restart the cross instead of cutting
+            // it short.
+            if (crossCoroutine != null)
+            {
+                StopCoroutine(crossCoroutine);
+            }
+            crossCoroutine = StartCoroutine(ShowUnCorretCombination());
         }
         
     }
@@ -329,7 +332,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
         foreach(var item in targetItem.craftingMat)
         {
             // One of each listed material is taken, so a recipe listing the same id twice removes
-            // it twice.
+            // two, which the recipe's check made sure are owned.
             gameData.RemoveItem(item, 1);
         }
 

@@ -102,7 +102,7 @@ public class PlotSystem : MonoBehaviour
 
     /// <summary>
     /// Plots are tried in the order main line, started series, new series, then random. The first
-    /// one that plays ends the search.
+    /// one that plays ends the search, and the finish action runs when it ends.
     /// </summary>
     public void TryRunPlot(WindowType windowType = WindowType.NULL, Action _finishAction = null)
     {
@@ -111,20 +111,20 @@ public class PlotSystem : MonoBehaviour
         // The location is marked visited before trying any plot. It is unmarked only when nothing
         // played and a finish action was given.
         Singleton<GameManager>.Instance.tempDataBlock.visitedWindow.Add(windowType);
-        if (TryMain(windowType))
+        if (TryMain(windowType, _finishAction))
         {
             return;
         }
 
-        if (TrySeriesPriorPlot(windowType))
+        if (TrySeriesPriorPlot(windowType, _finishAction))
         {
             return;
         }
-        if (TrySeriesPlot(windowType))
+        if (TrySeriesPlot(windowType, _finishAction))
         {
             return;
         }
-        else if (TryRandomPlot(windowType))
+        else if (TryRandomPlot(windowType, _finishAction))
         {
             return;
         }

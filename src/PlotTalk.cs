@@ -55,10 +55,14 @@ public class PlotTalk : MonoBase
     {
 
         dialogQueue.Enqueue(dialog);
-        // Without choices, finishing simply advances the plot. This also clears any consequences
-        // left from an earlier call.
-        finishAction = PlotSystem.Instance.NextAction;
-        consequencesAct.Clear();
+        // Without choices, finishing simply advances the plot. This also drops any consequences
+        // left from an earlier call, but not those of a dialogue still playing, whose choice may
+        // be pending; the caller's list itself is left as it is.
+        if (!isTalking)
+        {
+            finishAction = PlotSystem.Instance.NextAction;
+            consequencesAct = new List<Action>();
+        }
         // Starts right away only when this is the only queued dialogue and nothing is playing;
         // otherwise EndofText dequeues it later.
         if (dialogQueue.Count == 1 && !isTalking)
@@ -182,8 +186,12 @@ public class PlotTalk : MonoBase
                 break;
         }
         speechIndex = 0;
-        // Appended so that the plot advances after the chosen consequence has run.
-        finishAction += PlotSystem.Instance.NextAction;
+        // Appended so that the plot advances after the chosen consequence has run; without
+        // consequences finishAction already advances it.
+        if (isUsingAction)
+        {
+            finishAction += PlotSystem.Instance.NextAction;
+        }
         ProceedDialogText();
         dialogView.ChoosePack.gameObject.SetActive(false);
     }

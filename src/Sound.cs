@@ -40,6 +40,7 @@ public class Sound : Singleton<Sound>
             m_effectSounds[i] = this.gameObject.AddComponent<AudioSource>();
             m_effectSounds[i].playOnAwake = false;
             m_effectSounds[i].loop = false;
+            m_effectSounds[i].volume = soundVolume;
         }
     }
 

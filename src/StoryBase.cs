@@ -51,18 +51,19 @@ public class PlotReward
 
         if (money != 0)
         {
-            if (money < 0)
+            int change = money;
+            if (change < 0)
             {
                 // A loss is capped at the current balance, e.g. money -50 with 30 held becomes
-                // -30. This changes the stored field, so later calls use the capped value.
-                if ((money + gd.Money) < 0) money = -gd.Money;
-                WarningMsgManager.Instance.ShowMsg("失去金钱" + money, WarningColor.Gold);
+                // -30. The stored field keeps its value for later calls.
+                if ((change + gd.Money) < 0) change = -gd.Money;
+                WarningMsgManager.Instance.ShowMsg("失去金钱" + change, WarningColor.Gold);
 
             }
             else
-                WarningMsgManager.Instance.ShowMsg("获得金钱" + money, WarningColor.Gold);
+                WarningMsgManager.Instance.ShowMsg("获得金钱" + change, WarningColor.Gold);
 
-            gd.ChangeMoney(money);
+            gd.ChangeMoney(change);
             EventManager.Instance.OnSendEvent("OnUpdateMoney", null);
 
 

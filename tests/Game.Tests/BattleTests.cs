@@ -199,6 +199,34 @@ public class BattleTests
     }
 
     [Fact]
+    public void AWeakenedAttackDealsNothingAndDrawsNoBlood_AnEnemyCardsDebuffGoesToThePlayer()
+    {
+        // Weak 20 takes 10 + 6 below nothing; the enemy's 8 lands in each slot all the same.
+        using GameRunner g = Fight(9, CardType.Attack, 10, CardType.Attack, 8, "K006");
+        g.Data.GetStat(StatType.Weak, 20);
+        FillSlots(g);
+        Attack(g);
+        Drop(g, Hand("血影刀法"), 0);
+        g.Get<EnemyCardHolderInBattle>(B + "EnemyCards").FilledCards[1].enemyDebuff.Add(new StatAndStack { stat = (int)StatType.Poisoned, stack = 2 });
+        g.Run($"click {B}PlayerCards/AttackButton", "wait 3");
+        Assert.Equal(26, g.Data.Health);
+        Assert.Equal("200/200", Text(B + "EnemyHealthBar/Value"));
+        Assert.Equal(2, g.Data.Stats.stats[StatType.Poisoned]);
+        Assert.False(Engine.Lookup(B + "EnemyStat/Stat0").activeSelf);
+    }
+
+    [Fact]
+    public void AHealthBarEventCallsBackWhenItsAnimationEnds()
+    {
+        using GameRunner g = Fight(9, CardType.Defense, 5, CardType.Defense, 6);
+        int ended = 0;
+        EventManager.Instance.OnSendEvent(EventCode.ChangeHealthBar, new HealthBarChangeArgs { isPlayer = true, currentHealth = 40, maxHealth = 100, finishAnimAct = () => ended++ });
+        g.Wait(2.1f);
+        Assert.Equal(1, ended);
+        Assert.Equal("40/100", Text(B + "PlayerHealthBar/Value"));
+    }
+
+    [Fact]
     public void AnEnemyDeadOfPoisonAtTheTurnStartIsAWin()
     {
         using GameRunner g = Fight(3, CardType.Defense, 5, CardType.Defense, 6);

@@ -125,9 +125,23 @@ public class DayTests
         game.NewGame();
         game.FinishDialogue();
         Assert.Contains("OlderButton", game.Show("Canvas/BaseScene"));
+        // One that never listened for the unlock leaves the hub's listening as it is.
+        EventManager.Instance.RemoveEvent("UnLockButton", game.Get<PlotTalk>("Canvas/PlotTalk"));
         EventManager.Instance.OnSendEvent("UnLockButton", WindowType.Market);
         Assert.DoesNotContain("OlderButton", game.Show("Canvas/BaseScene"));
         Assert.DoesNotContain(WindowType.Elder, game.Data.UnlockedButtons);
+
+        // Unlocked again after the market, the elder is saved after it and shown on Continue.
+        EventManager.Instance.OnSendEvent("UnLockButton", WindowType.Elder);
+        Sleep(game);
+        using var again = new GameRunner();
+        File.Copy(Path.Combine(game.SaveFolder, "SaveData.json"), Path.Combine(again.SaveFolder, "SaveData.json"));
+        again.Wait(5);
+        again.Run("click Canvas/Continue");
+        again.Wait(5);
+        Assert.False(again.LogHas("Exception"));
+        Assert.Contains("OlderButton", again.Show("Canvas/BaseScene"));
+        Assert.Contains("MarketButton", again.Show("Canvas/BaseScene"));
     }
 
     [Fact]
@@ -157,6 +171,9 @@ public class DayTests
         game.Wait(1);
         Assert.True(game.Talking);
         game.FinishDialogue();
+        Assert.Contains("MarketWindow", game.Show("Canvas"));
+        game.Run("click Canvas/MarketWindow/Close");
+        Assert.DoesNotContain("MarketWindow", game.Show("Canvas"));
         game.Run("click Canvas/BaseScene/MarketButton");
         Assert.Contains("MarketWindow", game.Show("Canvas"));
         Assert.Equal(GameMode.Window, GameManager.Instance.GameMode);

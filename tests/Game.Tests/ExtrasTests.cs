@@ -184,9 +184,12 @@ public class ExtrasTests
         Assert.Equal(new Vector3(-50, y), panel.position);
 
         Vector2 canvas = T("Canvas").GetComponent<RectTransform>().sizeDelta;
+        panel.parent.position = new Vector3(40, 0);
+        float x = panel.localPosition.x;
         AnimationBase.Instance.SlideInOrOut_CameraOverlay(AnimationBase.SlideType.Up, true, panel, 0.5f, () => done++);
         g.Wait(0.6f);
         Assert.Equal(canvas.y / 2 + 50, panel.localPosition.y);
+        Assert.Equal(x, panel.localPosition.x);
         Assert.Equal(2, done);
     }
 

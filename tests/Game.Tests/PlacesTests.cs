@@ -22,7 +22,7 @@ public sealed class PlacesTests : IDisposable
         g.Wait(1);
     }
 
-    /// <summary>A plot waiting at the place plays first; then a second click opens the window.</summary>
+    /// <summary>A plot waiting at the place plays first, and the window opens when it ends.</summary>
     void Open(string button, string window)
     {
         win = "Canvas/" + window + "/";
@@ -198,6 +198,11 @@ public sealed class PlacesTests : IDisposable
         Assert.Equal(("鲫鱼", "山菇"), (Text("ItemPack/Slot0/Name"), Text("ItemPack/Slot1/Name")));
         Click("ItemPack/CraftingButton");
         Assert.Equal((true, false, false), (Has("F101"), Has("F004"), Has("F005")));
+        DataBaseAccess.Instance.GetSupply("F101").craftingMat.Add("F004");
+        g.Data.GetItem("F004", 1, false);
+        g.Data.GetItem("F005", 1, false);
+        Click("BluePrintPack/BluePrintList/List/Row" + row);
+        Assert.False(g.Get<UnityEngine.UI.Button>(win + "ItemPack/CraftingButton").interactable);
 
         Click("Tag1");
         TryMaterials("F002", "F003");

@@ -41,6 +41,13 @@ public sealed class PlotTests : IDisposable
 
     bool Shown(string path) => !g.Show(path).StartsWith("nothing");
 
+    /// <summary>The place's window, opened when its plot has ended, is closed again.</summary>
+    void Leave(string window)
+    {
+        Assert.True(Shown("Canvas/" + window));
+        g.Run($"click Canvas/{window}/Close");
+    }
+
     /// <summary>Plays turns with the first three hand cards until the battle ends.</summary>
     void Fight()
     {
@@ -100,8 +107,12 @@ public sealed class PlotTests : IDisposable
         Assert.True(Shown("Canvas_Overlay/BlackScreen"));
         g.Wait(3);
         Assert.Equal(4, g.Data.CurrentDay);
+        // The market opened when its plot ended, so the night passed outside Normal mode and
+        // was not saved.
+        Assert.Equal(GameMode.Window, GameManager.Instance.GameMode);
+        Leave("MarketWindow");
         Assert.Equal(GameMode.Normal, GameManager.Instance.GameMode);
-        Assert.Contains("\"currentDay\": 4", File.ReadAllText(Path.Combine(g.SaveFolder, "SaveData.json")));
+        Assert.Contains("\"currentDay\": 3", File.ReadAllText(Path.Combine(g.SaveFolder, "SaveData.json")));
     }
 
     [Fact]
@@ -113,6 +124,7 @@ public sealed class PlotTests : IDisposable
         Visit("MarketButton");
         Assert.StartsWith("集市拥挤", Line);
         g.FinishDialogue();
+        Leave("MarketWindow");
         Assert.Equal(45, g.Data.Money);
         g.Data.MainPlotCurrentSeg = 3;
         Sleep();
@@ -130,6 +142,8 @@ public sealed class PlotTests : IDisposable
         ToChoice();
         Assert.Contains("这小贼如何处置？", g.Show(Choose));
         Assert.Contains("放他走，再给几个铜板", g.Show(Choose + "Choice1"));
+        // A dialogue started meanwhile waits its turn; the pending choice keeps its consequences.
+        g.Run("call NormalCheat.PlotTest");
         g.Run("click " + Choose + "Choice0", "wait 1");
         Assert.False(Shown(Choose));
         Assert.StartsWith("偷便是偷", Line);
@@ -138,12 +152,14 @@ public sealed class PlotTests : IDisposable
         Fight();
         g.Run($"click {B}BattleSummary/RewardPanel/Xiangzi", "wait 2", $"click {B}BattleSummary/CloseButton", "wait 1");
         Assert.Equal(2, g.Data.CurrentSegInSeriesPlot[PlotName.孤儿小偷]);
+        Leave("MarketWindow");
 
         Sleep();
         Visit("MountButton");
         Assert.Contains("失去物品: 馒头", Warning);
         Assert.Equal(2, Count("F001"));
         g.FinishDialogue();
+        Leave("BackMountWindow");
         Assert.Equal(1, Count("S015"));
         Assert.Contains(PlotName.孤儿小偷, g.Data.FinishedPlot);
         Assert.Empty(g.Data.CurrentSegInSeriesPlot);
@@ -164,11 +180,13 @@ public sealed class PlotTests : IDisposable
         Visit("BlackSmithButton");
         Assert.StartsWith("铁匠铺里", Line);
         g.FinishDialogue();
+        Leave("BlackSmithWindow");
         plot.repeatable = false;
         Sleep();
         Visit("BlackSmithButton");
         Assert.StartsWith("铁匠铺里", Line);
         g.FinishDialogue();
+        Leave("BlackSmithWindow");
         Sleep();
         Visit("BlackSmithButton");
         Assert.False(g.Talking);
@@ -218,6 +236,7 @@ public sealed class PlotTests : IDisposable
             Visit("MarketButton");
             string line = Line.Substring(0, 4);
             g.FinishDialogue();
+            Leave("MarketWindow");
             played.Add(line + string.Concat(g.Data.CurrentSegInSeriesPlot.Select(kv => " " + kv.Key + kv.Value)));
         }
         Assert.Equal(new[] { "梦里尽是 豹子皮0", "集市拥挤 豹子皮1", "集市拥挤 豹子皮1 孤儿小偷1", "铁匠铺里 豹子皮1 孤儿小偷1" }, played);
@@ -267,6 +286,7 @@ public sealed class PlotTests : IDisposable
         Visit("BarButton");
         Assert.StartsWith("酒馆里酒气熏天", Line);
         g.FinishDialogue();
+        Leave("BarWindow");
         Assert.Equal(1, Count("S013"));
 
         Started(Thief, 1);
