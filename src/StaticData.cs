@@ -74,8 +74,8 @@ public static class StaticData
         {
             totalWeight += item.Value;
         }
-        // r spans 1..total, the upper bound being exclusive. With weights {A:40, B:10} A wins on
-        // 1..40 and B on 41..50.
+        // r spans 1..total, as the upper bound passed is exclusive. With weights {A:40, B:10} A
+        // wins on 1..40 and B on 41..50.
         int r = Random.Range(1, totalWeight + 1);
         int index = 0;
         foreach (KeyValuePair<string, int> item in possibleItems)
