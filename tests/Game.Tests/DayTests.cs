@@ -54,7 +54,7 @@ public class DayTests
     [Fact]
     public void Sleep_AsksWhileActionsRemain_RunsTheNight_SavesAndContinueRestoresIt()
     {
-        string folder;
+        string save;
         using (var game = new GameRunner())
         {
             game.NewGame();
@@ -79,15 +79,11 @@ public class DayTests
             Assert.Equal(0, game.Data.Hunger);
             Assert.Equal(80, game.Data.Health);
             Assert.Contains("Stack \"10\"", game.Show("Canvas/TopMostProperties/CharacterStatUI"));
-            folder = game.SaveFolder;
-            File.Copy(Path.Combine(folder, "SaveData.json"), Path.Combine(Path.GetTempPath(), "day-tests-save.json"), true);
+            save = File.ReadAllText(Path.Combine(game.SaveFolder, "SaveData.json"));
         }
 
         using var again = new GameRunner();
-        File.Copy(Path.Combine(Path.GetTempPath(), "day-tests-save.json"), Path.Combine(again.SaveFolder, "SaveData.json"));
-        again.Wait(5);
-        again.Run("click Canvas/Continue");
-        again.Wait(5);
+        again.Continue(save);
         Assert.Equal(3, again.Data.CurrentDay);
         Assert.Equal(80, again.Data.Health);
         Assert.Equal(10, again.Data.Stats.stats[StatType.Filled]);
@@ -135,10 +131,7 @@ public class DayTests
         EventManager.Instance.OnSendEvent("UnLockButton", WindowType.Elder);
         Sleep(game);
         using var again = new GameRunner();
-        File.Copy(Path.Combine(game.SaveFolder, "SaveData.json"), Path.Combine(again.SaveFolder, "SaveData.json"));
-        again.Wait(5);
-        again.Run("click Canvas/Continue");
-        again.Wait(5);
+        again.Continue(File.ReadAllText(Path.Combine(game.SaveFolder, "SaveData.json")));
         Assert.False(again.LogHas("Exception"));
         Assert.Contains("OlderButton", again.Show("Canvas/BaseScene"));
         Assert.Contains("MarketButton", again.Show("Canvas/BaseScene"));

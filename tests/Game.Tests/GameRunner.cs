@@ -41,6 +41,15 @@ public sealed class GameRunner : IDisposable
         Wait(5);
     }
 
+    /// <summary>From the start menu, Continue from the save's text, past the fade-in.</summary>
+    public void Continue(string save)
+    {
+        File.WriteAllText(Path.Combine(SaveFolder, "SaveData.json"), save);
+        Wait(5);
+        Run("click Canvas/Continue");
+        Wait(5);
+    }
+
     /// <summary>Clicks through the dialogue that is playing until the talk panel closes.</summary>
     public void FinishDialogue(int maxClicks = 60)
     {

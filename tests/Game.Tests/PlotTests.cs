@@ -132,10 +132,7 @@ public sealed class PlotTests : IDisposable
         string save = File.ReadAllText(Path.Combine(g.SaveFolder, "SaveData.json"));
         g.Dispose();
         g = new GameRunner();
-        File.WriteAllText(Path.Combine(g.SaveFolder, "SaveData.json"), save);
-        g.Wait(5);
-        g.Run("click Canvas/Continue");
-        g.Wait(5);
+        g.Continue(save);
         Assert.Equal(3, g.Data.CurrentDay);
 
         Visit("MarketButton");
