@@ -47,7 +47,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.WuGuan);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.WuGuan);
 
             }
         });
@@ -56,7 +56,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.Market);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.Market);
 
             }
         });
@@ -65,7 +65,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.Milin);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.Milin);
 
             }
         });
@@ -74,7 +74,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.BackTrail);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.BackTrail);
 
             }
         });
@@ -82,7 +82,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.HanTan);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.HanTan);
 
             }
         });
@@ -91,7 +91,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.Inventory);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.Inventory);
 
             }
         });
@@ -99,7 +99,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.Crafting);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.Crafting);
 
             }
         });
@@ -107,7 +107,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.BlackSmith);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.BlackSmith);
 
             }
         });
@@ -115,7 +115,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.Bar);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.Bar);
 
             }
         });
@@ -123,7 +123,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.Elder);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.Elder);
 
             }
         });
@@ -131,7 +131,7 @@ public class BaseScene : MonoBase
         {
             if (Singleton<GameManager>.Instance.GameMode == GameMode.Normal)
             {
-                SendEvent("OnClickOpenWindow", WindowType.Doctor);
+                SendEvent(EventCode.OnClickOpenWindow, WindowType.Doctor);
 
             }
         });
@@ -142,7 +142,7 @@ public class BaseScene : MonoBase
         // gameData is read after base.Init, and the unlock loop below depends on it, so this order
         // must stay.
         gameData = Singleton<GameManager>.Instance.GameData;
-        RegisterEvent("UnLockButton");
+        RegisterEvent(EventCode.UnLockButton);
         // All buttons start hidden so that only saved unlocks become visible; without this the
         // prefab's own active state would leak through.
         CloseAllButton();
@@ -319,7 +319,7 @@ public class BaseScene : MonoBase
     {
         switch (eventcode)
         {
-            case "UnLockButton":
+            case EventCode.UnLockButton:
                 UnlockButton((WindowType)args);
                 break;
 

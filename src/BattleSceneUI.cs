@@ -78,11 +78,11 @@ public class BattleSceneUI : MonoBase
 
         enemyParentPoint = transform.Find("EnemyImage");
 
-        RegisterEvent("NextBattlePace");
-        RegisterEvent("StartBattle");
-        RegisterEvent("UseNeliInBattle");
-        RegisterEvent("UseTiliInBattle");
-        RegisterEvent("ChangeStrPointInBattle");
+        RegisterEvent(EventCode.NextBattlePace);
+        RegisterEvent(EventCode.StartBattle);
+        RegisterEvent(EventCode.UseNeliInBattle);
+        RegisterEvent(EventCode.UseTiliInBattle);
+        RegisterEvent(EventCode.ChangeStrPointInBattle);
 
         gameObject.SetActive(false);
 
@@ -249,12 +249,12 @@ public class BattleSceneUI : MonoBase
         gameObject.SetActive(false);
         GameManager.Instance.ChangeGameMode(GameMode.Normal);
 
-        SendEvent("OnUpdateHealth");
-        SendEvent("OnUpdateMoney");
-        SendEvent("OnUpdateNeili");
-        SendEvent("OnUpdateTili");
+        SendEvent(EventCode.OnUpdateHealth);
+        SendEvent(EventCode.OnUpdateMoney);
+        SendEvent(EventCode.OnUpdateNeili);
+        SendEvent(EventCode.OnUpdateTili);
 
-        SendEvent("EndBattle");
+        SendEvent(EventCode.EndBattle);
         Sound.Instance.PlayBgMusic("Eastern");
     }
 
@@ -816,28 +816,28 @@ public class BattleSceneUI : MonoBase
     {
         switch (eventcode)
         {
-            case ("NextBattlePace"):
+            case (EventCode.NextBattlePace):
                 {
                     NextPace();
                     break;
                 }
-            case ("StartBattle"):
+            case (EventCode.StartBattle):
                 {
                     StartBattle((int)args);
                     break;
                 }
-            case ("UseNeliInBattle"):
+            case (EventCode.UseNeliInBattle):
                 {
                     CostNeili((int)args);
                     break;
                 }
-            case ("UseTiliInBattle"):
+            case (EventCode.UseTiliInBattle):
                 {
                     CostTili((int)args);
                     break;
                 }
 
-            case ("ChangeStrPointInBattle"):
+            case (EventCode.ChangeStrPointInBattle):
                 {
                     ChangeStrPoint((int)args);
                     break;

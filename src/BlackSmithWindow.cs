@@ -133,8 +133,8 @@ public class BlackSmithWindow : WindowBase
             SetCardButton(true);
             //刷新数值
             singleBaseCards[index].ChangeValue(randomNum);
-            SendEvent("OnUpdateActionValue");
-            SendEvent("OnUpdateMoney");
+            SendEvent(EventCode.OnUpdateActionValue);
+            SendEvent(EventCode.OnUpdateMoney);
         });
         Sound.Instance.PlayEffect("铁匠铺锻造");
     }

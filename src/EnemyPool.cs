@@ -150,7 +150,7 @@ public class EnemyPool : MonoBase
     }
     void NextBattlePace()
     {
-        SendEvent("NextBattlePace", null);
+        SendEvent(EventCode.NextBattlePace, null);
     }
 
     /// <summary>

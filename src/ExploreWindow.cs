@@ -67,7 +67,7 @@ public class ExploreWindow : WindowBase
             exploreButton.interactable = closeButton.interactable = true;
             progressText.gameObject.SetActive(false);
             rewardMoneyText.text = CalculateRewardStuff();
-            SendEvent("OnUpdateActionValue",null);
+            SendEvent(EventCode.OnUpdateActionValue,null);
         });
 
     }
@@ -97,7 +97,7 @@ public class ExploreWindow : WindowBase
         yield return new WaitForSeconds(1);
         exploreButton.interactable = closeButton.interactable = true;
         OnClickHide();
-        SendEvent("StartBattle",i);
+        SendEvent(EventCode.StartBattle,i);
     }
     /// <summary>
     /// 返回奖励的金钱
@@ -123,7 +123,7 @@ public class ExploreWindow : WindowBase
             ans = GetMoney(14, 18);
 
         }
-        SendEvent("OnUpdateMoney", null);
+        SendEvent(EventCode.OnUpdateMoney, null);
         ans += "\n";
         return ans;
 

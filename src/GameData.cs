@@ -240,7 +240,7 @@ public class GameData
         ChangeHealth(-amount);
         if (Singleton<GameManager>.Instance.GameMode != GameMode.Battle)
         {
-            EventManager.Instance.OnSendEvent("OnUpdateHealth", null);
+            EventManager.Instance.OnSendEvent(EventCode.OnUpdateHealth, null);
         }
     }
 
@@ -418,7 +418,7 @@ public class GameData
     {
         currentDay++;
         RefreshActionValue();
-        EventManager.Instance.OnSendEvent("OnGoingToNextDay", null);
+        EventManager.Instance.OnSendEvent(EventCode.OnGoingToNextDay, null);
         // The per-day visited-location list and the enemy-met flag start fresh each day.
         Singleton<GameManager>.Instance.tempDataBlock.visitedWindow.Clear();
         Singleton<GameManager>.Instance.tempDataBlock.IsMetEnemy = false;
@@ -438,8 +438,8 @@ public class GameData
         currentAction--;
         ChangeNeili(1);
         ChangeTili(1);
-        EventManager.Instance.OnSendEvent("OnUpdateTili", null);
-        EventManager.Instance.OnSendEvent("OnUpdateNeili", null);
+        EventManager.Instance.OnSendEvent(EventCode.OnUpdateTili, null);
+        EventManager.Instance.OnSendEvent(EventCode.OnUpdateNeili, null);
         stats.OnTurnOver(()=> { StatUI.OnUpdateStat(Stats, true); });
     }
     private void RefreshActionValue()
@@ -450,7 +450,7 @@ public class GameData
         {
             currentAction = maxAction;
         }
-        EventManager.Instance.OnSendEvent("OnUpdateActionValue", null);
+        EventManager.Instance.OnSendEvent(EventCode.OnUpdateActionValue, null);
     }
     #endregion
 

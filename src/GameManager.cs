@@ -109,7 +109,7 @@ public class GameManager : Singleton<GameManager>
 
 
         // Sent only after UIManager and BlackScreenCtrl have been initialised.
-        SendEvent("EnterGameScene", null);
+        SendEvent(EventCode.EnterGameScene, null);
 
 
         Sound.Instance.PlayBgMusic("Eastern");

@@ -87,9 +87,9 @@ public class HanTanWindow : WindowBase
             progressText.gameObject.SetActive(false);
             // Other panels learn of the changes only once the bar completes, although the values
             // changed above already.
-            SendEvent("OnUpdateNeili", null);
-            SendEvent("OnUpdateActionValue", null);
-            SendEvent("OnUpdateHunger", null);
+            SendEvent(EventCode.OnUpdateNeili, null);
+            SendEvent(EventCode.OnUpdateActionValue, null);
+            SendEvent(EventCode.OnUpdateHunger, null);
         });
     }
 

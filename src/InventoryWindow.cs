@@ -142,10 +142,10 @@ public class InventoryWindow : WindowBase
                 }
             }
             WarningMsgManager.Instance.ShowMsg("使用了 " + item.Name, WarningColor.white);
-            SendEvent("OnUpdateHealth");
-            SendEvent("OnUpdateHunger");
-            SendEvent("OnUpdateNeili");
-            SendEvent("OnUpdateTili");
+            SendEvent(EventCode.OnUpdateHealth);
+            SendEvent(EventCode.OnUpdateHunger);
+            SendEvent(EventCode.OnUpdateNeili);
+            SendEvent(EventCode.OnUpdateTili);
         }
         gd.RemoveItem(id, 1);
         Sound.Instance.PlayEffect("点击物品", false);

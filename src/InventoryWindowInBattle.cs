@@ -42,9 +42,9 @@ public class InventoryWindowInBattle : InventoryWindow
             return;
         }
         base.UseItem(id);
-        SendEvent("ChangeStrPointInBattle", -1);
-        SendEvent("UseTiliInBattle", 0);
-        SendEvent("UseNeliInBattle", 0);
+        SendEvent(EventCode.ChangeStrPointInBattle, -1);
+        SendEvent(EventCode.UseTiliInBattle, 0);
+        SendEvent(EventCode.UseNeliInBattle, 0);
         SendEvent(EventCode.ChangeHealthBar, new HealthBarChangeArgs { isPlayer = true, currentHealth = gd.Health, maxHealth = gd.MaxHealth });
     }
 }

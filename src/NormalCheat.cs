@@ -20,7 +20,7 @@ public class NormalCheat : MonoBehaviour
     {
         StartTalkArgs args = new StartTalkArgs();
         args.talkID = TalkID.第一章主角苏醒;
-        EventManager.Instance.OnSendEvent("StatPlotTalk", args);
+        EventManager.Instance.OnSendEvent(EventCode.StartPlotTalk, args);
 
     }
 

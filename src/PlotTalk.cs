@@ -48,7 +48,7 @@ public class PlotTalk : MonoBase
         dialogView = GetComponent<DialogView>();
         dialogView.InitComponent();
 
-        RegisterEvent("StatPlotTalk");
+        RegisterEvent(EventCode.StartPlotTalk);
         Hide();
     }
     public void StartDialog(Dialogue dialog)
@@ -237,7 +237,7 @@ public class PlotTalk : MonoBase
     {
         switch (eventcode)
         {
-            case "StatPlotTalk":
+            case EventCode.StartPlotTalk:
                 // The args must be StartTalkArgs, or the cast throws.
                 StartTalkArgs startTalkArgs = (StartTalkArgs)args;
                 Dialogue dialogue = Singleton<DataBaseAccess>.Instance.GetPlotTalk(startTalkArgs.talkID.ToString());

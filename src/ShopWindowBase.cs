@@ -123,7 +123,7 @@ public class ShopWindowBase : WindowBase
         // Money is taken before the item is granted, and the money display is told to refresh
         // right away.
         gd.ChangeMoney(-item.price);
-        SendEvent("OnUpdateMoney");
+        SendEvent(EventCode.OnUpdateMoney);
         //添加物品...到背包栏
         gd.GetItem(item.ID, 1, true);
         WarningMsgManager.Instance.ShowMsg("获得物品： " + item.Name, WarningColor.white);

@@ -83,24 +83,24 @@ public class SleepWarningPanel :MonoBehaviour
                 GameManager.Instance.GameData.NextDay();
             }
 
-            EventManager.Instance.OnSendEvent("OnUpdateHunger");
-            EventManager.Instance.OnSendEvent("OnUpdateNeili");
-            EventManager.Instance.OnSendEvent("OnUpdateTili");
-            EventManager.Instance.OnSendEvent("OnUpdateHealth");
+            EventManager.Instance.OnSendEvent(EventCode.OnUpdateHunger);
+            EventManager.Instance.OnSendEvent(EventCode.OnUpdateNeili);
+            EventManager.Instance.OnSendEvent(EventCode.OnUpdateTili);
+            EventManager.Instance.OnSendEvent(EventCode.OnUpdateHealth);
 
             PlotSystem.Instance.TryRunPlot(WindowType.NULL, null);
             //解锁窗口
             if (gameData.CurrentDay >= 3)
             {
-                EventManager.Instance.OnSendEvent("UnLockButton",WindowType.BlackSmith);
+                EventManager.Instance.OnSendEvent(EventCode.UnLockButton,WindowType.BlackSmith);
             }
             if (gameData.CurrentDay>=7)
             {
-                EventManager.Instance.OnSendEvent("UnLockButton",WindowType.HanTan);
+                EventManager.Instance.OnSendEvent(EventCode.UnLockButton,WindowType.HanTan);
             }
             if (gameData.CurrentDay>=5)
             {
-                EventManager.Instance.OnSendEvent("UnLockButton",WindowType.BackTrail);
+                EventManager.Instance.OnSendEvent(EventCode.UnLockButton,WindowType.BackTrail);
             }
 
             // Days divisible by 5 or 6 (5, 6, 10, 12, 15...) play a different background track.

@@ -45,7 +45,7 @@ public class PlotReward
         {
             foreach (WindowType win in UnlockWindow)
             {
-                EventManager.Instance.OnSendEvent("UnLockButton", win);
+                EventManager.Instance.OnSendEvent(EventCode.UnLockButton, win);
             }
         }
 
@@ -64,7 +64,7 @@ public class PlotReward
                 WarningMsgManager.Instance.ShowMsg("获得金钱" + change, WarningColor.Gold);
 
             gd.ChangeMoney(change);
-            EventManager.Instance.OnSendEvent("OnUpdateMoney", null);
+            EventManager.Instance.OnSendEvent(EventCode.OnUpdateMoney, null);
 
 
         }

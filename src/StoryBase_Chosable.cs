@@ -40,7 +40,7 @@ public class StoryBase_Chosable : StoryBase
                     //加入开启战斗行为
                     PlotSystem.Instance.RegisterAction(() =>
                     {
-                        EventManager.Instance.OnSendEvent("StartBattle", followingFights[index]);
+                        EventManager.Instance.OnSendEvent(EventCode.StartBattle, followingFights[index]);
                     }, "注册战斗");
                 }
             };
@@ -50,7 +50,7 @@ public class StoryBase_Chosable : StoryBase
         }
         PlotSystem.Instance.RegisterAction(() =>
         {
-            EventManager.Instance.OnSendEvent("StatPlotTalk", new StartTalkArgs()
+            EventManager.Instance.OnSendEvent(EventCode.StartPlotTalk, new StartTalkArgs()
             {
                 talkID = this.talkID,
                 ChosableFinishAction = allSequenceAct

@@ -22,7 +22,7 @@ public class StoryBase_NoChoose : StoryBase
 
         PlotSystem.Instance.RegisterAction(() =>
         {
-            EventManager.Instance.OnSendEvent("StatPlotTalk", new StartTalkArgs()
+            EventManager.Instance.OnSendEvent(EventCode.StartPlotTalk, new StartTalkArgs()
             {
                 talkID = this.talkID
         });},"注册没有选择的对话");
@@ -41,7 +41,7 @@ public class StoryBase_NoChoose : StoryBase
         {
             PlotSystem.Instance.RegisterAction(() =>
             {
-                EventManager.Instance.OnSendEvent("StartBattle", followingFight);
+                EventManager.Instance.OnSendEvent(EventCode.StartBattle, followingFight);
             }, "注册战斗");
         }
     }

@@ -46,17 +46,17 @@ public class TopMostPropertyPanel : MonoBase
         neiliCache = gd.Neili;
         tiliCache = gd.Tili;
         base.Init();
-        RegisterEvent("OnClickOpenWindow");
-        RegisterEvent("OnCloseWindow");
-        RegisterEvent("OnGameStart");
-        RegisterEvent("EnterGameScene");
-        RegisterEvent("OnUpdateHealth");
-        RegisterEvent("OnUpdateHunger");
-        RegisterEvent("OnUpdateTili");
-        RegisterEvent("OnUpdateNeili");
-        RegisterEvent("OnUpdateMoney");
-        RegisterEvent("OnGoingToNextDay");
-        RegisterEvent("OnUpdateActionValue");
+        RegisterEvent(EventCode.OnClickOpenWindow);
+        RegisterEvent(EventCode.OnClickCloseWindow);
+        RegisterEvent(EventCode.GameStart);
+        RegisterEvent(EventCode.EnterGameScene);
+        RegisterEvent(EventCode.OnUpdateHealth);
+        RegisterEvent(EventCode.OnUpdateHunger);
+        RegisterEvent(EventCode.OnUpdateTili);
+        RegisterEvent(EventCode.OnUpdateNeili);
+        RegisterEvent(EventCode.OnUpdateMoney);
+        RegisterEvent(EventCode.OnGoingToNextDay);
+        RegisterEvent(EventCode.OnUpdateActionValue);
         InitPanel();
     }
 
@@ -209,12 +209,12 @@ public class TopMostPropertyPanel : MonoBase
     {
         switch (eventcode)
         {
-            case "OnClickOpenWindow":
+            case EventCode.OnClickOpenWindow:
                 // A window already visited opens directly; otherwise any plot runs first and the
                 // window opens in its callback.
                 Action openWindow = () =>
                 {
-                    SendEvent("OpenWindow",args);
+                    SendEvent(EventCode.OpenWindow,args);
                     // The Elder window opens without switching the game mode.
                     if ((WindowType)args != WindowType.Elder)
                     {
@@ -228,34 +228,34 @@ public class TopMostPropertyPanel : MonoBase
                 }
                 PlotSystem.Instance.TryRunPlot((WindowType)args, openWindow);
                 break;
-            case "OnCloseWindow":
+            case EventCode.OnClickCloseWindow:
                 GameManager.Instance.ChangeGameMode(GameMode.Normal);
                 break;
-            case "EnterGameScene" :
+            case EventCode.EnterGameScene :
                 AnimationBase.Instance.SlideInOrOut_CameraOverlay(AnimationBase.SlideType.Up,true, transform,0.005f);
                 break;
-            case "OnGameStart" :
+            case EventCode.GameStart :
                 AnimationBase.Instance.SlideInOrOut_CameraOverlay(AnimationBase.SlideType.Up,false, transform,1);
                 break;
-            case "OnUpdateHunger":
+            case EventCode.OnUpdateHunger:
                 UpdateHunger(true);
                 break;
-            case "OnUpdateHealth":
+            case EventCode.OnUpdateHealth:
                 UpdateHealth(true);
                 break;
-            case "OnUpdateMoney":
+            case EventCode.OnUpdateMoney:
                 UpdateMoney(true);
                 break;
-            case "OnUpdateTili":
+            case EventCode.OnUpdateTili:
                 UpdateTili();
                 break;
-            case "OnUpdateNeili":
+            case EventCode.OnUpdateNeili:
                 UpdateNeili();
                 break;
-            case "OnUpdateActionValue":
+            case EventCode.OnUpdateActionValue:
                 UpdateActionValue();
                 break;
-            case "OnGoingToNextDay":
+            case EventCode.OnGoingToNextDay:
                 UpdateCurrentDay();
                 break;
         }

@@ -61,9 +61,9 @@ public class UIManager : MonoBase
         plotSystem = transform.Find("PlotSystem").GetComponent<PlotSystem>();
         plotSystem.Init();
 
-        RegisterEvent("EnterGameScene");
-        RegisterEvent("StartBattle");
-        RegisterEvent("EndBattle");
+        RegisterEvent(EventCode.EnterGameScene);
+        RegisterEvent(EventCode.StartBattle);
+        RegisterEvent(EventCode.EndBattle);
 
         // Width matching (0) is the normal layout; "StartBattle" switches to height matching (1)
         // and "EndBattle" restores 0.
@@ -118,7 +118,7 @@ public class UIManager : MonoBase
             .OnComplete(() =>
             {
                 ShowBaseScene();
-                SendEvent("OnGameStart");
+                SendEvent(EventCode.GameStart);
             })
             .OnUpdate(() => {
                 bgMat.SetFloat("_ThreshHold", tempFloat);
@@ -141,13 +141,13 @@ public class UIManager : MonoBase
     {
         switch (eventcode)
         {
-            case "EnterGameScene":
+            case EventCode.EnterGameScene:
                 FadeInBG();
                 break;
-            case "StartBattle":
+            case EventCode.StartBattle:
                 GetComponent<CanvasScaler>().matchWidthOrHeight = 1;
                 break;
-            case "EndBattle":
+            case EventCode.EndBattle:
                 GetComponent<CanvasScaler>().matchWidthOrHeight = 0;
                 break;
         }

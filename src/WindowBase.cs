@@ -16,12 +16,12 @@ public class WindowBase : MonoBase
         gameObject.SetActive(false);
         closeButton = transform.Find("Close").GetComponent<Button>();
         closeButton.onClick.AddListener(OnClickHide);
-        RegisterEvent("OpenWindow");
+        RegisterEvent(EventCode.OpenWindow);
 
     }
     public void OnClickHide()
     {
-        SendEvent("OnCloseWindow", null);
+        SendEvent(EventCode.OnClickCloseWindow, null);
         Singleton<Sound>.Instance.PlayEffect("关闭窗口", false);
         gameObject.SetActive(false);
     }
@@ -35,7 +35,7 @@ public class WindowBase : MonoBase
     {
         switch (eventcode)
         {
-            case "OpenWindow":
+            case EventCode.OpenWindow:
                 {
                     // Every window receives every OpenWindow event, so each must have a distinct
                     // thisWindowType.

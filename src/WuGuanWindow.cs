@@ -75,9 +75,9 @@ public class WuGuanWindow : WindowBase
         {
             xiuLianButton.interactable = closeButton.interactable =  true;
             progressText.gameObject.SetActive(false);
-            SendEvent("OnUpdateTili");
-            SendEvent("OnUpdateHunger");
-            SendEvent("OnUpdateActionValue");
+            SendEvent(EventCode.OnUpdateTili);
+            SendEvent(EventCode.OnUpdateHunger);
+            SendEvent(EventCode.OnUpdateActionValue);
         });
     }
 

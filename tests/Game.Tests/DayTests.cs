@@ -122,13 +122,13 @@ public class DayTests
         game.FinishDialogue();
         Assert.Contains("OlderButton", game.Show("Canvas/BaseScene"));
         // One that never listened for the unlock leaves the hub's listening as it is.
-        EventManager.Instance.RemoveEvent("UnLockButton", game.Get<PlotTalk>("Canvas/PlotTalk"));
-        EventManager.Instance.OnSendEvent("UnLockButton", WindowType.Market);
+        EventManager.Instance.RemoveEvent(EventCode.UnLockButton, game.Get<PlotTalk>("Canvas/PlotTalk"));
+        EventManager.Instance.OnSendEvent(EventCode.UnLockButton, WindowType.Market);
         Assert.DoesNotContain("OlderButton", game.Show("Canvas/BaseScene"));
         Assert.DoesNotContain(WindowType.Elder, game.Data.UnlockedButtons);
 
         // Unlocked again after the market, the elder is saved after it and shown on Continue.
-        EventManager.Instance.OnSendEvent("UnLockButton", WindowType.Elder);
+        EventManager.Instance.OnSendEvent(EventCode.UnLockButton, WindowType.Elder);
         Sleep(game);
         using var again = new GameRunner();
         again.Continue(File.ReadAllText(Path.Combine(game.SaveFolder, "SaveData.json")));

@@ -127,7 +127,7 @@ public sealed class PlacesTests : IDisposable
 
         Click("Close");
         g.Data.NextDay();
-        EventManager.Instance.OnSendEvent("OpenWindow", WindowType.Market);
+        EventManager.Instance.OnSendEvent(EventCode.OpenWindow, WindowType.Market);
         Assert.NotEqual(items, Slots("ItemPack"));
     }
 
@@ -312,7 +312,7 @@ public sealed class PlacesTests : IDisposable
         Click("Close");
 
         g.Data.Health = 50;
-        EventManager.Instance.OnSendEvent("StartBattle", 1);
+        EventManager.Instance.OnSendEvent(EventCode.StartBattle, 1);
         g.Wait(2);
         win = "Canvas/BattleScene/InventoryPack/";
         Click("InventoryButton");
