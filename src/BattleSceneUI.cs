@@ -161,7 +161,7 @@ public class BattleSceneUI : MonoBase
         // Reset to zero first so the +2 starts every battle at 2 regardless of what the last
         // battle left.
         sharedInfoInBattle.strPoint = 0;
-        ChangeStrPoint(2);
+        ChangeStrPoint(StaticData.StrRecover);
 
         battleDesTransform.gameObject.SetActive(false);
 
@@ -219,7 +219,7 @@ public class BattleSceneUI : MonoBase
             {
                 Sound.Instance.PlayEffect("战斗结束");
                 // Loot drops half the time, and only one of possibleLootedBag.
-                if (UnityEngine.Random.Range(0f, 1f) < 0.5f)
+                if (UnityEngine.Random.Range(0f, 1f) < StaticData.monsterDropRate)
                 {
                     WarningMsgManager.Instance.ShowMsg("获得物品： " + DataBaseAccess.Instance.AllItems[activatedEnemy.enemyInfo.possibleLootedBag].Name, WarningColor.white);
                     gameData.GetItem(activatedEnemy.enemyInfo.possibleLootedBag, 1);
@@ -355,7 +355,7 @@ public class BattleSceneUI : MonoBase
         playerCardHolder.SetAttackButotn(true);
 
         // Each finished turn grants two strength points, capped at 4.
-        ChangeStrPoint(2);
+        ChangeStrPoint(StaticData.StrRecover);
 
 
     }
@@ -900,7 +900,7 @@ public class BattleSceneUI : MonoBase
     {
         // Strength points stay within 0..4; a gain of 2 at 3 gives 4, and a zero amount is
         // coloured as a loss.
-        sharedInfoInBattle.strPoint = Mathf.Clamp(sharedInfoInBattle.strPoint + amount, 0, 4);
+        sharedInfoInBattle.strPoint = Mathf.Clamp(sharedInfoInBattle.strPoint + amount, 0, StaticData.maxStrPoint);
         if (amount > 0)
         {
             strPointValue.color = Color.green;
@@ -910,7 +910,7 @@ public class BattleSceneUI : MonoBase
             strPointValue.color = Color.red;
         }
         strPointValue.DOColor(StaticData.strColor, 1f).SetEase(Ease.InQuint);
-        strPointValue.text = sharedInfoInBattle.strPoint + "/" + 4;
+        strPointValue.text = sharedInfoInBattle.strPoint + "/" + StaticData.maxStrPoint;
     }
 
 

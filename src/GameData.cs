@@ -160,11 +160,11 @@ public class GameData
         {
             acquiredRecipe = new List<string>();
             // Every saved code must be a key in AllItems that holds a SupplyInfo, or the lookup or
-            // cast throws. Only codes whose itemLevel is above 0 are kept as recipes.
+            // cast throws. Only codes whose itemLevel is above white are kept as recipes.
             foreach (string code in data.acquiredRecipe)
             {
                 SupplyInfo item = (SupplyInfo)Singleton<DataBaseAccess>.Instance.AllItems[code];
-                if (item.itemLevel > 0)
+                if (item.itemLevel > ItemLevel.white)
                 {
                     acquiredRecipe.Add(code);
                 }
@@ -539,7 +539,7 @@ public class GameData
             ownedMedi[id] += number;
         }
 
-        if (isHint && Singleton<DataBaseAccess>.Instance.AllItems[id].itemLevel > 0)
+        if (isHint && Singleton<DataBaseAccess>.Instance.AllItems[id].itemLevel > ItemLevel.white)
         {
             AddRecipe(id);
         }
@@ -557,7 +557,7 @@ public class GameData
             ownedFood[id] += number;
         }
 
-        if (isHint && Singleton<DataBaseAccess>.Instance.AllItems[id].itemLevel > 0)
+        if (isHint && Singleton<DataBaseAccess>.Instance.AllItems[id].itemLevel > ItemLevel.white)
         {
             AddRecipe(id);
         }

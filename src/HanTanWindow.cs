@@ -81,7 +81,7 @@ public class HanTanWindow : WindowBase
         hungerText.DOColor(StaticData.defaultFontColor, 1f).SetEase(Ease.InQuint);
         maxNeiliText.DOColor(StaticData.defaultFontColor, 1f).SetEase(Ease.InQuint);
         
-        progressBarFill.DOFillAmount(1, 1.5f).OnComplete(() =>
+        progressBarFill.DOFillAmount(1, StaticData.TrainDuration).OnComplete(() =>
         {
             xiuLianButton.interactable = closeButton.interactable = true;
             progressText.gameObject.SetActive(false);

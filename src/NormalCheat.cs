@@ -66,14 +66,14 @@ public class NormalCheat : MonoBehaviour
     {
         foreach (var kv in DataBaseAccess.Instance.AllFood)
         {
-            // Items with itemLevel 0 get no recipe.
-            if (kv.Value.itemLevel != 0)
+            // White-level items get no recipe.
+            if (kv.Value.itemLevel != ItemLevel.white)
                 GameManager.Instance.GameData.AddRecipe(kv.Key);
         }
 
         foreach (var kv in DataBaseAccess.Instance.AllMedis)
         {
-            if (kv.Value.itemLevel != 0)
+            if (kv.Value.itemLevel != ItemLevel.white)
                 GameManager.Instance.GameData.AddRecipe(kv.Key);
         }
     }

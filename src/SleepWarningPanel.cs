@@ -59,13 +59,13 @@ public class SleepWarningPanel :MonoBehaviour
             GameData gd = GameManager.Instance.GameData;
             // Daily hunger loss starts at 30 and is lowered by the Filled stack count; for
             // example, 10 stacks gives a loss of 20.
-            int lossRate = 30;
+            int lossRate = StaticData.hungerCostPerDay;
             if (gd.Stats.stats.ContainsKey(StatType.Filled))
             {
                 lossRate -= gd.Stats.stats[StatType.Filled]; //饱腹状态减少饥饿值
             }
-            gd.ChangeTili(3);
-            gd.ChangeNeili(3);
+            gd.ChangeTili(StaticData.tiliNeiliRecoverPerDay);
+            gd.ChangeNeili(StaticData.tiliNeiliRecoverPerDay);
             // Health is checked against hunger before today's loss is applied, so only a day that
             // already started at zero hunger costs health.
             if (gd.Hunger <= 0)
@@ -74,7 +74,7 @@ public class SleepWarningPanel :MonoBehaviour
             }
             else
             {
-                gd.ChangeHealth(15);
+                gd.ChangeHealth(StaticData.healthRecoverPerDay);
             }
             gd.ChangeHunger(-lossRate);
             // The day counter advances only while the player is alive.

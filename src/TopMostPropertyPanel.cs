@@ -84,7 +84,7 @@ public class TopMostPropertyPanel : MonoBase
         }
         else
         {
-            barFillHunger.DOFillAmount(((float)gd.Hunger / (float)gd.MaxHunger), 1.5f);
+            barFillHunger.DOFillAmount((float)gd.Hunger / gd.MaxHunger, StaticData.UpdatePanelProgressBarTime);
             float tmpFloat = hungerCache;
             if (gd.Hunger != hungerCache)
             {
@@ -116,7 +116,7 @@ public class TopMostPropertyPanel : MonoBase
         }
         else
         {
-            barFillHealth.DOFillAmount(((float)gd.Health / (float)gd.MaxHealth), 1.5f);
+            barFillHealth.DOFillAmount((float)gd.Health / gd.MaxHealth, StaticData.UpdatePanelProgressBarTime);
             float tmpFloat = healthCache;
             if (gd.Health != healthCache)
             {

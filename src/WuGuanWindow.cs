@@ -71,7 +71,7 @@ public class WuGuanWindow : WindowBase
         maxTiliText.DOColor(StaticData.defaultFontColor,1).SetEase(Ease.InOutBack);
         // The top bar is notified only after the bar fills, so its own animations start once this
         // one has finished.
-        progressBarFill.DOFillAmount(1, 1.5f).OnComplete(()=>
+        progressBarFill.DOFillAmount(1, StaticData.TrainDuration).OnComplete(()=>
         {
             xiuLianButton.interactable = closeButton.interactable =  true;
             progressText.gameObject.SetActive(false);
