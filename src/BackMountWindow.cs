@@ -20,9 +20,7 @@ public class BackMountWindow :ExploreWindow
             return "遭遇到了" + EnemyPool.enemyName[r];
         }
 
-        string ans = string.Empty;
-
-        ans = RewardMoney();
+        string ans = RewardMoney();
         if (Random.Range(1, 101) < 70)
         {
             ans += RewardMedi();

@@ -516,14 +516,14 @@ public class BattleSceneUI : MonoBase
                 {
                     foreach (var stat in playerCards[i].selfBuff)
                     {
-                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, stat.stack);
                     }
                 }
                 if (playerCards[i].enemyDebuff.Count > 0)
                 {
                     foreach (var stat in playerCards[i].enemyDebuff)
                     {
-                        EventCode.EnemyGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.EnemyGettingStat((StatType)stat.stat, stat.stack);
                     }
                 }
 
@@ -534,7 +534,7 @@ public class BattleSceneUI : MonoBase
                     foreach (var stat in enemyCards[i].enemyDebuff)
                     {
 
-                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, stat.stack);
                     }
 
                 }
@@ -602,7 +602,7 @@ public class BattleSceneUI : MonoBase
                 {
                     foreach (var stat in playerCards[i].selfBuff)
                     {
-                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, stat.stack);
                     }
                 }
 
@@ -611,7 +611,7 @@ public class BattleSceneUI : MonoBase
                 {
                     foreach (var stat in playerCards[i].enemyDebuff)
                     {
-                        EventCode.EnemyGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.EnemyGettingStat((StatType)stat.stat, stat.stack);
                     }
                 }
                 if (enemyCards[i].enemyDebuff.Count > 0)
@@ -619,7 +619,7 @@ public class BattleSceneUI : MonoBase
 
                     foreach (var stat in enemyCards[i].enemyDebuff)
                     {
-                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, stat.stack);
                     }
 
                 }
@@ -664,7 +664,7 @@ public class BattleSceneUI : MonoBase
                 {
                     foreach (var stat in playerCards[i].selfBuff)
                     {
-                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, stat.stack);
                     }
                 }
 
@@ -673,7 +673,7 @@ public class BattleSceneUI : MonoBase
                 {
                     foreach (var stat in playerCards[i].enemyDebuff)
                     {
-                        EventCode.EnemyGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.EnemyGettingStat((StatType)stat.stat, stat.stack);
                     }
                 }
                 if (enemyCards[i].enemyDebuff.Count > 0)
@@ -681,7 +681,7 @@ public class BattleSceneUI : MonoBase
 
                     foreach (var stat in enemyCards[i].enemyDebuff)
                     {
-                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, stat.stack);
                     }
 
                 }
@@ -718,7 +718,7 @@ public class BattleSceneUI : MonoBase
                 {
                     foreach (var stat in playerCards[i].selfBuff)
                     {
-                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, stat.stack);
                     }
                 }
 
@@ -726,7 +726,7 @@ public class BattleSceneUI : MonoBase
                 {
                     foreach (var stat in playerCards[i].enemyDebuff)
                     {
-                        EventCode.EnemyGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.EnemyGettingStat((StatType)stat.stat, stat.stack);
                     }
                 }
                 if (enemyCards[i].enemyDebuff.Count > 0)
@@ -734,7 +734,7 @@ public class BattleSceneUI : MonoBase
 
                     foreach (var stat in enemyCards[i].enemyDebuff)
                     {
-                        EventCode.PlayerGettingStat((StatType)stat.stat, (int)stat.stack);
+                        EventCode.PlayerGettingStat((StatType)stat.stat, stat.stack);
                     }
 
                 }

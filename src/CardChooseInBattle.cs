@@ -41,16 +41,14 @@ public class CardChooseInBattle : MonoBase
         // larger.
         for (int i = 0; i < initCardsNumber; i++)
         {
-            var a = Instantiate(cardSlotPrefab).GetComponent<EventTriggerScriptable>();
-            cardSlots.Add(a);
-            a.transform.SetParent(transform);
-            a.transform.localScale = Vector3.one;
-            a.name = "Card" + i;
-            // A per-iteration copy so each slot's click handler refers to its own slot.
-            var temp = a;
+            var slot = Instantiate(cardSlotPrefab).GetComponent<EventTriggerScriptable>();
+            cardSlots.Add(slot);
+            slot.transform.SetParent(transform);
+            slot.transform.localScale = Vector3.one;
+            slot.name = "Card" + i;
             cardSlots[i].SetPointerDownAction(() =>
             {
-                MouseDownAct(temp);
+                MouseDownAct(slot);
             });
         }
 
@@ -116,8 +114,7 @@ public class CardChooseInBattle : MonoBase
     {
         for (int i = 0; i < baseCards.Count; i++)
         {
-            var a = baseCards[i];
-            SetCard(i, a);
+            SetCard(i, baseCards[i]);
         }
         ArrangeCards(cards.Count);
         StartCoroutine(FlyIn(true));
@@ -142,18 +139,17 @@ public class CardChooseInBattle : MonoBase
         {
             if (cardSlots.Count <= i)
             {
-                var a = Instantiate(cardSlotPrefab).GetComponent<EventTriggerScriptable>();
-                cardSlots.Add(a);
-                a.transform.SetParent(transform);
-                a.transform.localScale = Vector3.one;
-                a.SetPointerDownAction(() =>
+                var slot = Instantiate(cardSlotPrefab).GetComponent<EventTriggerScriptable>();
+                cardSlots.Add(slot);
+                slot.transform.SetParent(transform);
+                slot.transform.localScale = Vector3.one;
+                slot.SetPointerDownAction(() =>
                 {
-                    MouseDownAct(a);
+                    MouseDownAct(slot);
                 });
             }
 
-            var b = mijiCards[i];
-            SetCard(i, b);
+            SetCard(i, mijiCards[i]);
         }
         ArrangeCards(cards.Count);
         StartCoroutine(FlyIn(false));

@@ -59,9 +59,7 @@ public class DataBaseAccess : Singleton<DataBaseAccess>
             yield break;
         }
 
-        List<Dialogue> tmpDialogs = loadedData.dialogE;
-
-        foreach (Dialogue dialog in tmpDialogs)
+        foreach (Dialogue dialog in loadedData.dialogE)
         {
             // A repeated dialogue ID throws ArgumentException and stops the loader, leaving later
             // dialogues unloaded.

@@ -92,13 +92,13 @@ public class DialogPanelPack : MonoBehaviour
         {
             rightName.color = halfAlphaWhiteColor;
             leftName.color = Color.white;
-            leftName.text = s.ToString();
+            leftName.text = s;
         }
         else
         {
             leftName.color = halfAlphaWhiteColor;
             rightName.color = Color.white;
-            rightName.text = s.ToString();
+            rightName.text = s;
         }
     }
 

@@ -39,7 +39,7 @@ public class HealthBarInBattle : MonoBase
     {
         value.text = currentHealth + "/" + maxHealth;
         // maxHealth of zero gives infinity or NaN here, so callers must pass a positive maximum.
-        float ratio = (float)currentHealth / (float)maxHealth;
+        float ratio = (float)currentHealth / maxHealth;
         readyToReduceBar.fillAmount = fillBar.fillAmount = ratio;
     }
 
@@ -48,9 +48,8 @@ public class HealthBarInBattle : MonoBase
     /// </summary>
     public void InitPanel(int maxHealth)
     {
-        int health = maxHealth;
-        value.text = health + "/" + maxHealth;
-        float ratio = (float)health / (float)maxHealth;
+        value.text = maxHealth + "/" + maxHealth;
+        float ratio = (float)maxHealth / maxHealth;
         readyToReduceBar.fillAmount = fillBar.fillAmount = ratio;
     }
 
@@ -60,7 +59,7 @@ public class HealthBarInBattle : MonoBase
     /// </summary>
     public void ReduceHealthAnim(int currentHealth, int maxHealth, Action action = null)
     {
-        float ratio = (float)currentHealth / (float)maxHealth;
+        float ratio = (float)currentHealth / maxHealth;
         value.text = currentHealth + "/" + maxHealth;
         if (barAnimCoroutine != null)
         {
@@ -79,7 +78,7 @@ public class HealthBarInBattle : MonoBase
     /// </summary>
     public void AddHealthAnim(int currentHealth, int maxHealth, Action action = null)
     {
-        float ratio = (float)currentHealth / (float)maxHealth;
+        float ratio = (float)currentHealth / maxHealth;
         value.text = currentHealth + "/" + maxHealth;
         if (barAnimCoroutine != null)
         {
@@ -97,11 +96,11 @@ public class HealthBarInBattle : MonoBase
     /// The front bar drops over 0.5 s, the trailing bar waits 1.5 s then follows, so the lost chunk
     /// stays visible; the callback fires about 2 s after the start.
     /// </summary>
-    IEnumerator barReduceAnimCo(float targetRadio, Action FinishAct)
+    IEnumerator barReduceAnimCo(float targetRatio, Action FinishAct)
     {
-        fillBar.DOFillAmount(targetRadio, 0.5f);
+        fillBar.DOFillAmount(targetRatio, 0.5f);
         yield return new WaitForSeconds(1.5f);
-        readyToReduceTween = readyToReduceBar.DOFillAmount(targetRadio, 0.5f);
+        readyToReduceTween = readyToReduceBar.DOFillAmount(targetRatio, 0.5f);
         yield return new WaitForSeconds(0.5f);
         if(FinishAct != null)
         {
@@ -119,7 +118,7 @@ public class HealthBarInBattle : MonoBase
                 {
                     // Compares the new ratio to the front bar's current fill, so equal health
                     // takes the reduce path.
-                    if ((float)a.currentHealth / (float)a.maxHealth > fillBar.fillAmount)
+                    if ((float)a.currentHealth / a.maxHealth > fillBar.fillAmount)
                     {
                         AddHealthAnim(a.currentHealth, a.maxHealth, a.finishAnimAct);
                     }

@@ -25,8 +25,8 @@ public class SingleMijiCard : SingleCard
     public void ShowValue(CardInfo cardInfo)
     {
         var gd = Singleton<GameManager>.Instance.GameData;
-        des.text = cardInfo.cardAtrDes.ToString();
-        title.text = cardInfo.Name.ToString();
+        des.text = cardInfo.cardAtrDes;
+        title.text = cardInfo.Name;
         this.cardInfo = cardInfo;
         int b = (int)cardInfo.itemLevel;
         // At most three level points are shown, so levels above 3 show as 3.

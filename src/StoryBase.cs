@@ -94,8 +94,7 @@ public class PlotReward
 
         for (int i = 0; i < recipes.Count; i++)
         {
-            string item = recipes[i];
-            gd.AddRecipe(item);
+            gd.AddRecipe(recipes[i]);
         }
 
         if (isBlackScreen)

@@ -94,7 +94,7 @@ public class TopMostPropertyPanel : MonoBase
 
             // Counts the number shown up to the new value over 1.5 seconds; the cache updates only
             // when the tween completes.
-            DOTween.To(()=>tmpFloat,x=> tmpFloat =x,(float)gd.Hunger,1.5f)
+            DOTween.To(()=>tmpFloat,x=> tmpFloat =x,gd.Hunger,1.5f)
                 .OnUpdate(()=>
                 {
                     hungerValue.text = ((int)tmpFloat).ToString()+ "/" + gd.MaxHunger;
@@ -124,7 +124,7 @@ public class TopMostPropertyPanel : MonoBase
                 healthValue.DOColor(Color.white, 1.5f).SetEase(Ease.InOutBack);
             }
 
-            DOTween.To(()=>tmpFloat,x=> tmpFloat =x,(float)gd.Health,1.5f)
+            DOTween.To(()=>tmpFloat,x=> tmpFloat =x,gd.Health,1.5f)
                 .OnUpdate(()=>
                 {
                     healthValue.text = ((int)tmpFloat).ToString()+ "/" + gd.MaxHealth;
@@ -141,14 +141,14 @@ public class TopMostPropertyPanel : MonoBase
         }
         // The previous value is read back from the label text, so that text must always hold a
         // plain integer.
-        float tmpFloat = int.Parse(moneyValue.text.ToString());
+        float tmpFloat = int.Parse(moneyValue.text);
         if (gd.Money!=tmpFloat)
         {
             moneyValue.color = gd.Money > tmpFloat ? Color.green : Color.red;
             moneyValue.DOColor(Color.white, 1.5f).SetEase(Ease.InOutBack);
         }
         
-        DOTween.To(()=>tmpFloat,x=>tmpFloat =x, (float)gd.Money, 1.5f)
+        DOTween.To(()=>tmpFloat,x=>tmpFloat =x, gd.Money, 1.5f)
             .OnUpdate(()=>{ moneyValue.text = ((int)tmpFloat).ToString(); });
     }
     /// <summary>
@@ -165,7 +165,7 @@ public class TopMostPropertyPanel : MonoBase
             neiliValue.DOColor(StaticData.neiliColor, 1.5f).SetEase(Ease.InOutBack);
         }
         
-        DOTween.To(()=>tmpFloat,x=> tmpFloat =x,(float)gd.Neili,1.5f)
+        DOTween.To(()=>tmpFloat,x=> tmpFloat =x,gd.Neili,1.5f)
             .OnUpdate(()=>
             {
                 neiliValue.text = ((int)tmpFloat).ToString()+"/" + gd.MaxNeili;
@@ -181,7 +181,7 @@ public class TopMostPropertyPanel : MonoBase
             tiliValue.DOColor(StaticData.tiliColor, 1.5f).SetEase(Ease.InOutBack);
         }
         
-        DOTween.To(()=>tmpFloat,x=> tmpFloat =x,(float)gd.Tili,1.5f)
+        DOTween.To(()=>tmpFloat,x=> tmpFloat =x,gd.Tili,1.5f)
             .OnUpdate(()=> { tiliValue.text = ((int)tmpFloat).ToString()+"/" + gd.MaxTili; })
             .OnComplete(()=> { tiliCache = gd.Tili; });
         
