@@ -162,7 +162,7 @@ public class AnimationBase : Singleton<AnimationBase>
         // a message, places every tile on the core and starts no animation.
         float parameterForPosition = 0;
         int count = 0;
-        float sqrt = 1.73205f;
+        float sqrt3 = 1.73205f;
         if (canvasScaler == null)
         {
             canvasScaler = core.GetComponentInParent<CanvasScaler>();
@@ -178,7 +178,7 @@ public class AnimationBase : Singleton<AnimationBase>
         }
         // parameterForPosition becomes the inradius of the core hexagon: half its point-to-point
         // size times √3/2. For example, a 100-unit height gives 50, then 50 / 2 × 1.73205 ≈ 43.3.
-        parameterForPosition = parameterForPosition / 2 * sqrt;
+        parameterForPosition = parameterForPosition / 2 * sqrt3;
         if (outsideShapes.Count > 0 && outsideShapes.Count <= 6)
         {
             count = 1;
@@ -202,13 +202,13 @@ public class AnimationBase : Singleton<AnimationBase>
                 // Pointy-top layout. Neighbour centres lie at distance d = 2 × inradius + spacing,
                 // clockwise from upper right, at 60° steps. With inradius 43.3 and spacing 0, d ≈
                 // 86.6 and the first slot is (43.3, 75).
-                position = new Vector2[] { new Vector2((parameterForPosition * 2 + spacing) / 2, (parameterForPosition * 2 + spacing) / 2 * sqrt), new Vector2(parameterForPosition * 2 + spacing, 0), new Vector2((parameterForPosition * 2 + spacing) / 2, -(parameterForPosition * 2 + spacing) / 2 * sqrt), new Vector2(-(parameterForPosition * 2 + spacing) / 2, -(parameterForPosition * 2 + spacing) / 2 * sqrt), new Vector2(-(parameterForPosition * 2 + spacing), 0), new Vector2(-(parameterForPosition * 2 + spacing) / 2, (parameterForPosition * 2 + spacing) / 2 * sqrt) };
+                position = new Vector2[] { new Vector2((parameterForPosition * 2 + spacing) / 2, (parameterForPosition * 2 + spacing) / 2 * sqrt3), new Vector2(parameterForPosition * 2 + spacing, 0), new Vector2((parameterForPosition * 2 + spacing) / 2, -(parameterForPosition * 2 + spacing) / 2 * sqrt3), new Vector2(-(parameterForPosition * 2 + spacing) / 2, -(parameterForPosition * 2 + spacing) / 2 * sqrt3), new Vector2(-(parameterForPosition * 2 + spacing), 0), new Vector2(-(parameterForPosition * 2 + spacing) / 2, (parameterForPosition * 2 + spacing) / 2 * sqrt3) };
             }
             else
             {
                 // Flat-top layout. The same distance d is used, starting straight up and going
                 // clockwise, with the slots rotated 30° from the pointy-top case.
-                position = new Vector2[] { new Vector2(0, parameterForPosition * 2 + spacing), new Vector2((parameterForPosition * 2 + spacing) / 2 * sqrt, (parameterForPosition * 2 + spacing) / 2), new Vector2((parameterForPosition * 2 + spacing) / 2 * sqrt, -(parameterForPosition * 2 + spacing) / 2), new Vector2(0, -(parameterForPosition * 2 + spacing)), new Vector2(-(parameterForPosition * 2 + spacing) / 2 * sqrt, -(parameterForPosition * 2 + spacing) / 2), new Vector2(-(parameterForPosition * 2 + spacing) / 2 * sqrt, (parameterForPosition * 2 + spacing) / 2) };
+                position = new Vector2[] { new Vector2(0, parameterForPosition * 2 + spacing), new Vector2((parameterForPosition * 2 + spacing) / 2 * sqrt3, (parameterForPosition * 2 + spacing) / 2), new Vector2((parameterForPosition * 2 + spacing) / 2 * sqrt3, -(parameterForPosition * 2 + spacing) / 2), new Vector2(0, -(parameterForPosition * 2 + spacing)), new Vector2(-(parameterForPosition * 2 + spacing) / 2 * sqrt3, -(parameterForPosition * 2 + spacing) / 2), new Vector2(-(parameterForPosition * 2 + spacing) / 2 * sqrt3, (parameterForPosition * 2 + spacing) / 2) };
             }
             for (int i = 0; i < position.Length; i++)
             {
@@ -240,7 +240,7 @@ public class AnimationBase : Singleton<AnimationBase>
             }
         }
     }
-    //单个六边形生成的携程动画
+    //单个六边形生成的协程动画
     private IEnumerator ExpandCo(Vector2[] targetPos, List<Transform> outsideShapes, float durationPerExpand, float durationBetween, Action action, bool isChildShining = false)
     {
         // Tiles start one after another, durationBetween apart. Their moves overlap whenever
@@ -350,7 +350,7 @@ public class AnimationBase : Singleton<AnimationBase>
         Vector2 endPos = Vector2.zero;
         // The screen centre in pixels. Adding it converts offsets measured from the centre into
         // screen-space positions for a Screen Space Overlay canvas.
-        Vector2 currentPos = new Vector2(Screen.width / 2, Screen.height / 2);
+        Vector2 screenCentre = new Vector2(Screen.width / 2, Screen.height / 2);
         if (canvasScaler == null)
         {
             canvasScaler = transform.GetComponentInParent<CanvasScaler>();
@@ -365,41 +365,41 @@ public class AnimationBase : Singleton<AnimationBase>
                     // Out to the left, the centre ends at −width/2 × scale, which leaves the panel
                     // just beyond the left edge. Sliding in puts the centre at +width/2 × scale,
                     // so the panel sits flush with the edge. The other sides mirror this.
-                    endPos = new Vector2(-Screen.width / 2 - width / 2 * scale.x + currentPos.x, transform.position.y);
+                    endPos = new Vector2(-Screen.width / 2 - width / 2 * scale.x + screenCentre.x, transform.position.y);
                 }
                 else
                 {
-                    endPos = new Vector2(-Screen.width / 2 + width / 2 * scale.x + currentPos.x, transform.position.y);
+                    endPos = new Vector2(-Screen.width / 2 + width / 2 * scale.x + screenCentre.x, transform.position.y);
                 }
                 break;
             case SlideType.Right:
                 if (isOut)
                 {
-                    endPos = new Vector2(Screen.width / 2 + width / 2 * scale.x + currentPos.x, transform.position.y);
+                    endPos = new Vector2(Screen.width / 2 + width / 2 * scale.x + screenCentre.x, transform.position.y);
                 }
                 else
                 {
-                    endPos = new Vector2(Screen.width / 2 - width / 2 * scale.x + currentPos.x, transform.position.y);
+                    endPos = new Vector2(Screen.width / 2 - width / 2 * scale.x + screenCentre.x, transform.position.y);
                 }
                 break;
             case SlideType.Up:
                 if (isOut)
                 {
-                    endPos = new Vector2(transform.position.x, Screen.height / 2 + height / 2 * scale.y + currentPos.y);
+                    endPos = new Vector2(transform.position.x, Screen.height / 2 + height / 2 * scale.y + screenCentre.y);
                 }
                 else
                 {
-                    endPos = new Vector2(transform.position.x, Screen.height / 2 - height / 2 * scale.y + currentPos.y);
+                    endPos = new Vector2(transform.position.x, Screen.height / 2 - height / 2 * scale.y + screenCentre.y);
                 }
                 break;
             case SlideType.Down:
                 if (isOut)
                 {
-                    endPos = new Vector2(transform.position.x, -Screen.height / 2 - height / 2 * scale.y + currentPos.y);
+                    endPos = new Vector2(transform.position.x, -Screen.height / 2 - height / 2 * scale.y + screenCentre.y);
                 }
                 else
                 {
-                    endPos = new Vector2(transform.position.x, -Screen.height / 2 + height / 2 * scale.y + currentPos.y);
+                    endPos = new Vector2(transform.position.x, -Screen.height / 2 + height / 2 * scale.y + screenCentre.y);
                 }
                 break;
             default:
@@ -447,7 +447,7 @@ public class AnimationBase : Singleton<AnimationBase>
         {
             canvasScaler = transform.GetComponentInParent<CanvasScaler>();
         }
-        Vector2 canvasScale = canvasScaler.GetComponent<RectTransform>().sizeDelta;
+        Vector2 canvasSize = canvasScaler.GetComponent<RectTransform>().sizeDelta;
         switch (slideType)
         {
             case SlideType.Left:
@@ -455,42 +455,42 @@ public class AnimationBase : Singleton<AnimationBase>
                 {
                     // For example, with a canvas 1920 wide and a panel 400 wide, sliding out gives
                     // x = −1160 and sliding in gives x = −760.
-                    endPos = new Vector2(-canvasScale.x / 2 - width / 2, transform.localPosition.y);
+                    endPos = new Vector2(-canvasSize.x / 2 - width / 2, transform.localPosition.y);
                 }
                 else
                 {
-                    endPos = new Vector2(-canvasScale.x / 2 + width / 2, transform.localPosition.y);
+                    endPos = new Vector2(-canvasSize.x / 2 + width / 2, transform.localPosition.y);
                 }
                 break;
             case SlideType.Right:
                 if (isOut)
                 {
-                    endPos = new Vector2(canvasScale.x / 2 + width / 2, transform.localPosition.y);
+                    endPos = new Vector2(canvasSize.x / 2 + width / 2, transform.localPosition.y);
                 }
                 else
                 {
-                    endPos = new Vector2(canvasScale.x / 2 - width / 2, transform.localPosition.y);
+                    endPos = new Vector2(canvasSize.x / 2 - width / 2, transform.localPosition.y);
                 }
                 break;
             case SlideType.Up:
-                Debug.Log(height + "  " + canvasScale.y);
+                Debug.Log(height + "  " + canvasSize.y);
                 if (isOut)
                 {
-                    endPos = new Vector2(transform.localPosition.x, canvasScale.y / 2 + height / 2);
+                    endPos = new Vector2(transform.localPosition.x, canvasSize.y / 2 + height / 2);
                 }
                 else
                 {
-                    endPos = new Vector2(transform.localPosition.x, canvasScale.y / 2 - height / 2);
+                    endPos = new Vector2(transform.localPosition.x, canvasSize.y / 2 - height / 2);
                 }
                 break;
             case SlideType.Down:
                 if (isOut)
                 {
-                    endPos = new Vector2(transform.localPosition.x, -canvasScale.y / 2 - height / 2);
+                    endPos = new Vector2(transform.localPosition.x, -canvasSize.y / 2 - height / 2);
                 }
                 else
                 {
-                    endPos = new Vector2(transform.localPosition.x, -canvasScale.y / 2 + height / 2);
+                    endPos = new Vector2(transform.localPosition.x, -canvasSize.y / 2 + height / 2);
                 }
                 break;
             default:

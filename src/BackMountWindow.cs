@@ -14,10 +14,10 @@ public class BackMountWindow :ExploreWindow
         // no fight yet, the chance is 25 in 100.
         if( !Singleton < GameManager>.Instance.tempDataBlock.IsMetEnemy && Random.Range(0,100)<25)
         {
-            int r = StaticData.PickEnemyIndexByDay();
-            StartBattle(r);
+            int enemyIndex = StaticData.PickEnemyIndexByDay();
+            StartBattle(enemyIndex);
             Singleton<GameManager>.Instance.tempDataBlock.IsMetEnemy = true;
-            return "遭遇到了" + EnemyPool.enemyName[r];
+            return "遭遇到了" + EnemyPool.enemyName[enemyIndex];
         }
 
         string ans = RewardMoney();
@@ -42,39 +42,39 @@ public class BackMountWindow :ExploreWindow
             possibles.Add(item.Value.ID, StaticData.Weight(item.Value.itemLevel));
         }
         Debug.Log("可能食物数量" + possibles.Count);
-        string itemName = StaticData.PickItemByWeight(possibles);
+        string itemId = StaticData.PickItemByWeight(possibles);
 
-        SupplyInfo supplyInfo = Singleton<DataBaseAccess>.Instance.AllMedis[itemName];
+        SupplyInfo supplyInfo = Singleton<DataBaseAccess>.Instance.AllMedis[itemId];
         // Doubling chance: r < 5 + weight/6. Weight 40 gives 5+6=11, so 10%. Weight 2 gives 5, so
         // 4%.
         int itemWeight = StaticData.Weight(supplyInfo.itemLevel);
-        int buff = 1;
+        int amount = 1;
         int r = Random.Range(1, 101);
-        int change=5+ itemWeight/6;
-        if (r < change)
+        int doubleChance=5+ itemWeight/6;
+        if (r < doubleChance)
         {
-            buff = 2;
+            amount = 2;
         }
-        ans = "获得药物： " + supplyInfo.Name + " X" + buff +"\n";
+        ans = "获得药物： " + supplyInfo.Name + " X" + amount +"\n";
         
-        gd.GetItem(itemName, buff);
+        gd.GetItem(itemId, amount);
         // The first pick is removed so the optional second medicine is always a different one.
-        possibles.Remove(itemName);
+        possibles.Remove(itemId);
         if (Random.Range(1,101)<30)
         {
-           itemName= StaticData.PickItemByWeight(possibles);
-            supplyInfo = Singleton<DataBaseAccess>.Instance.AllMedis[itemName];
+           itemId= StaticData.PickItemByWeight(possibles);
+            supplyInfo = Singleton<DataBaseAccess>.Instance.AllMedis[itemId];
 
            itemWeight= StaticData.Weight(supplyInfo.itemLevel);
-            buff = 1;
+            amount = 1;
             r = Random.Range(1, 101);
-            change = 5 + itemWeight/6;
-            if (r < change)
+            doubleChance = 5 + itemWeight/6;
+            if (r < doubleChance)
             {
-                buff = 2;
+                amount = 2;
             }
-            ans += "获得药物： " + supplyInfo.Name + " X" + buff + "\n";
-            gd.GetItem(itemName, buff);
+            ans += "获得药物： " + supplyInfo.Name + " X" + amount + "\n";
+            gd.GetItem(itemId, amount);
         }
         return ans;
 

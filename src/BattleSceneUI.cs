@@ -393,20 +393,20 @@ public class BattleSceneUI : MonoBase
         Sound.Instance.PlayEffect("赋能");
 
         List<SingleMijiCard> playerMijiCards = new List<SingleMijiCard>();
-        List<string> remianedMijiList = new List<string>();
+        List<string> remainingMijiList = new List<string>();
 
         foreach (string mijiName in gameData.LearnedMiji)
         {
-            remianedMijiList.Add(mijiName);
+            remainingMijiList.Add(mijiName);
         }
 
         // Learned skill cards are trimmed at random down to mijiMax; a shorter list is used as is.
-        while (remianedMijiList.Count > StaticData.mijiMax)
+        while (remainingMijiList.Count > StaticData.mijiMax)
         {
-            remianedMijiList.RemoveAt(UnityEngine.Random.Range(0, remianedMijiList.Count));
+            remainingMijiList.RemoveAt(UnityEngine.Random.Range(0, remainingMijiList.Count));
         }
 
-        foreach (string mijiName in remianedMijiList)
+        foreach (string mijiName in remainingMijiList)
         {
             playerMijiCards.Add(cardPool.GetMijiCard(mijiName));
         }

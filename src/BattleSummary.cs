@@ -52,9 +52,9 @@ public class BattleSummary : MonoBase
             Singleton<GameManager>.Instance.GameData.ChangeMoney(rewardedMoney);
             rewardMoneyNum.color = new Color(1, 1, 1, 0);
             moneyImage.color = new Color(1, 1, 1, 0);
-            var a = xiangzi.GetComponent<EventTriggerScriptable>();
+            var boxTrigger = xiangzi.GetComponent<EventTriggerScriptable>();
             xiangzi.GetComponent<Image>().sprite = BoxStat[0];
-            a.SetEnterAction(() => 
+            boxTrigger.SetEnterAction(() => 
             {
                 // Hovering does not restart the punch while one is playing.
                 if (BoxTween != null && BoxTween.IsActive())
@@ -63,11 +63,11 @@ public class BattleSummary : MonoBase
                 }
                 BoxTween = xiangzi.transform.DOPunchScale(new Vector3(0.05f, 0.05f, 0.05f), 0.5f, 10, 1);
             });
-            a.SetClickAction(() => 
+            boxTrigger.SetClickAction(() => 
             {
                 xiangzi.GetComponent<Image>().sprite = BoxStat[1];
                 // The hover effect is removed once the box is open.
-                a.SetEnterAction(null);
+                boxTrigger.SetEnterAction(null);
                 rewardDetailImage.DOFillAmount(1f, 0.5f).OnComplete(() =>
                 {
                     moneyImage.DOFade(1f, 0.5f);

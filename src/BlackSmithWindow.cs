@@ -43,7 +43,7 @@ public class BlackSmithWindow : WindowBase
         moneyText = transform.Find("MoneyText/Value").GetComponent<Text>();
     }
 
-    //产生 InitSlots 的数量的 SingleCard
+    //产生 slotNumbers 的数量的 SingleCard
     private void InitCards()
     {
         singleBaseCards = new SingleBaseCard[slotNumbers];
@@ -139,10 +139,10 @@ public class BlackSmithWindow : WindowBase
         Sound.Instance.PlayEffect("铁匠铺锻造");
     }
 
-    private void SetCardButton(bool istrue)
+    private void SetCardButton(bool interactable)
     {
-        foreach(Button but in cardButtons)
-            but.interactable = istrue;
+        foreach(Button button in cardButtons)
+            button.interactable = interactable;
     }
     private void UpdateValueText()
     {

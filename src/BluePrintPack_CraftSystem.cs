@@ -22,9 +22,9 @@ public class BluePrintPack_CraftSystem : MonoBehaviour
     bool istoggleOn = false;
 
     /// <summary>
-    /// -5 marks no selection; chosenId is a slot on ChosenPage, not an index into the recipe list.
+    /// -5 marks no selection; chosenSlot is a slot on ChosenPage, not an index into the recipe list.
     /// </summary>
-    private int chosenId = -5;
+    private int chosenSlot = -5;
     private int ChosenPage = -5;
     Color textOriginalColor = new Color(0.196f, 0.196f, 0.196f);
 
@@ -64,11 +64,11 @@ public class BluePrintPack_CraftSystem : MonoBehaviour
         currentPage = 0;
         // Resets the highlight before the selection is cleared, or a yellow label would stay on a
         // reused slot.
-        if (chosenId >= 0)
+        if (chosenSlot >= 0)
         {
-            itemButtons[chosenId].GetComponent<Text>().color = textOriginalColor;
+            itemButtons[chosenSlot].GetComponent<Text>().color = textOriginalColor;
         }
-        chosenId = ChosenPage = -5;
+        chosenSlot = ChosenPage = -5;
 
         ShowAllItem();
         onlyUsableToggle.isOn = false;
@@ -128,25 +128,25 @@ public class BluePrintPack_CraftSystem : MonoBehaviour
         // 检查下选中的Item是否还在这一页，恢复原状是很重要的
         if (ChosenPage != currentPage)
         {
-            if (chosenId >= 0)
+            if (chosenSlot >= 0)
             {
-                itemButtons[chosenId].GetComponent<Text>().color = textOriginalColor;
+                itemButtons[chosenSlot].GetComponent<Text>().color = textOriginalColor;
 
             }
         }
-        else if (chosenId >= 0)
+        else if (chosenSlot >= 0)
         {
-            itemButtons[chosenId].GetComponent<Text>().color = Color.yellow;
+            itemButtons[chosenSlot].GetComponent<Text>().color = Color.yellow;
         }
     }
 
     /// <summary>
-    /// Only ownership is checked, not quantity, which matches the check on the item panel.
+    /// Only ownership is checked, not quantity; the item panel also checks how many are owned.
     /// </summary>
-    bool CheckUsable(string ID)
+    bool CheckUsable(string recipeId)
     {
-        SupplyInfo tmp = dataBase.GetSupply(ID);
-        foreach (var id in tmp.craftingMat)
+        SupplyInfo recipe = dataBase.GetSupply(recipeId);
+        foreach (var id in recipe.craftingMat)
         {
             if (!GameManager.Instance.GameData.OwnedItems.ContainsKey(id))
             {
@@ -159,14 +159,14 @@ public class BluePrintPack_CraftSystem : MonoBehaviour
     void OnClickItem(int index)
     {
         // 改变所选中物品文本颜色 
-        if (ChosenPage == currentPage && chosenId >= 0)
+        if (ChosenPage == currentPage && chosenSlot >= 0)
         {
-            itemButtons[chosenId].GetComponent<Text>().color = textOriginalColor;
+            itemButtons[chosenSlot].GetComponent<Text>().color = textOriginalColor;
         }
         itemButtons[index].GetComponent<Text>().color = Color.yellow;
 
 
-        chosenId = index;
+        chosenSlot = index;
         ChosenPage = currentPage;
         OnClickItemAct(ShowedBp[index]);
         Sound.Instance.PlayEffect("点击物品", false);
@@ -221,11 +221,11 @@ public class BluePrintPack_CraftSystem : MonoBehaviour
     /// </summary>
     public void OnChangeToggle(bool isOn)
     {
-        if (ChosenPage == currentPage && chosenId >= 0)
+        if (ChosenPage == currentPage && chosenSlot >= 0)
         {
-            itemButtons[chosenId].GetComponent<Text>().color = textOriginalColor;
+            itemButtons[chosenSlot].GetComponent<Text>().color = textOriginalColor;
         }
-        chosenId = -5;
+        chosenSlot = -5;
         currentPage = 0;
         istoggleOn = isOn;
         ShowAllItem();

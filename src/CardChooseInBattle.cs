@@ -170,23 +170,23 @@ public class CardChooseInBattle : MonoBase
         card.transform.localRotation = Quaternion.Euler(Vector3.zero);
     }
 
-    void MouseDownAct(EventTriggerScriptable thisButton)
+    void MouseDownAct(EventTriggerScriptable slot)
     {
         // Clicks are ignored while reviewing.
         if (BattleSceneUI.operMode == OperMode.Reviewing)
         {
             return;
         }
-        var cardNeedToClose = cards[cardSlots.IndexOf(thisButton)];
+        var pickedCard = cards[cardSlots.IndexOf(slot)];
 
-        if (cardNeedToClose == null)
+        if (pickedCard == null)
         {
             return;
         }
 
         if(BattleSceneUI.currentPace == BattlePace.Miji)
         {
-            SingleMijiCard smCard = (SingleMijiCard)cardNeedToClose;
+            SingleMijiCard smCard = (SingleMijiCard)pickedCard;
 
             // Cost checks subtract the Couraged or Energetic stat first, matching the cost shown
             // on the card.
@@ -215,15 +215,15 @@ public class CardChooseInBattle : MonoBase
             thisSlot.enabled = false;
         }
 
-        SendEvent(EventCode.DragCard, cardNeedToClose);
+        SendEvent(EventCode.DragCard, pickedCard);
 
-        cards.Remove(cardNeedToClose);
-        thisButton.gameObject.SetActive(false);
+        cards.Remove(pickedCard);
+        slot.gameObject.SetActive(false);
         // The slot moves to the end of the list and the sibling order, so the remaining cards stay
         // aligned with the first slots.
-        cardSlots.Remove(thisButton);
-        thisButton.transform.SetAsLastSibling();
-        cardSlots.Add(thisButton);
+        cardSlots.Remove(slot);
+        slot.transform.SetAsLastSibling();
+        cardSlots.Add(slot);
         ArrangeCards(cards.Count);
         BattleSceneUI.operMode = OperMode.DragingCard;
 

@@ -32,17 +32,17 @@ public class CardPool : MonoBehaviour
     {
         if (attackCardsPool.Count > 0)
         {
-            var a = attackCardsPool.Dequeue();
-            a.ShowValue(baseCard.value);
-            a.OpenCard();
-            return a;
+            var card = attackCardsPool.Dequeue();
+            card.ShowValue(baseCard.value);
+            card.OpenCard();
+            return card;
         }
         else
         {
-            var a = CreateAttackCard();
-            a.ShowValue(baseCard.value);
-            a.OpenCard();
-            return a;
+            var card = CreateAttackCard();
+            card.ShowValue(baseCard.value);
+            card.OpenCard();
+            return card;
         }
     }
 
@@ -50,17 +50,17 @@ public class CardPool : MonoBehaviour
     {
         if (defenseCardsPool.Count > 0)
         {
-            var a = defenseCardsPool.Dequeue();
-            a.ShowValue(baseCard.value);
-            a.OpenCard();
-            return a;
+            var card = defenseCardsPool.Dequeue();
+            card.ShowValue(baseCard.value);
+            card.OpenCard();
+            return card;
         }
         else
         {
-            var a = CreattDefenseCard();
-            a.ShowValue(baseCard.value);
-            a.OpenCard();
-            return a;
+            var card = CreateDefenseCard();
+            card.ShowValue(baseCard.value);
+            card.OpenCard();
+            return card;
         }
     }
 
@@ -70,25 +70,25 @@ public class CardPool : MonoBehaviour
         var cardInfo = Singleton<DataBaseAccess>.Instance.GetCard(id);//肯定能取到,除此之外再无可能,除非背包是测试模式
         if (mijiCardsPool.Count > 0)
         {
-            var a = mijiCardsPool.Dequeue();
-            a.ShowValue(cardInfo);
-            a.OpenCard();
-            return a;
+            var card = mijiCardsPool.Dequeue();
+            card.ShowValue(cardInfo);
+            card.OpenCard();
+            return card;
         }
         else
         {
-            var a = CreateMijiCard();
-            a.ShowValue(cardInfo);
-            a.OpenCard();
-            return a;
+            var card = CreateMijiCard();
+            card.ShowValue(cardInfo);
+            card.OpenCard();
+            return card;
         }
     }
 
     SingleBaseCard CreateAttackCard()
     {
-        var a = Instantiate(attackCardPrefab).GetComponent<SingleBaseCard>();
-        a.Init(CardType.Attack, BackToAttackQueue);
-        return a;
+        var card = Instantiate(attackCardPrefab).GetComponent<SingleBaseCard>();
+        card.Init(CardType.Attack, BackToAttackQueue);
+        return card;
     }
 
     void BackToAttackQueue(SingleCard s)
@@ -97,11 +97,11 @@ public class CardPool : MonoBehaviour
         s.transform.SetParent(transform);
     }
 
-    SingleBaseCard CreattDefenseCard()
+    SingleBaseCard CreateDefenseCard()
     {
-        var a = Instantiate(defenseCardPrefab).GetComponent<SingleBaseCard>();
-        a.Init(CardType.Defense, BackToDefenseQueue);
-        return a;
+        var card = Instantiate(defenseCardPrefab).GetComponent<SingleBaseCard>();
+        card.Init(CardType.Defense, BackToDefenseQueue);
+        return card;
     }
 
     void BackToDefenseQueue(SingleCard s)
@@ -112,9 +112,9 @@ public class CardPool : MonoBehaviour
 
     SingleMijiCard CreateMijiCard()
     {
-        var a = Instantiate(mijiCardPrefab).GetComponent<SingleMijiCard>();
-        a.Init(CardType.Miji, BackToMijiQueue);
-        return a;
+        var card = Instantiate(mijiCardPrefab).GetComponent<SingleMijiCard>();
+        card.Init(CardType.Miji, BackToMijiQueue);
+        return card;
     }
 
     void BackToMijiQueue(SingleCard s)

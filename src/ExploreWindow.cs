@@ -144,13 +144,13 @@ public class ExploreWindow : WindowBase
                 possibles.Add(item.Key, StaticData.Weight(item.Value.itemLevel)  );
             }
         }
-        string itemName = StaticData.PickItemByWeight(possibles);
-        if(itemName == null)
+        string itemId = StaticData.PickItemByWeight(possibles);
+        if(itemId == null)
         {
             return ans;
         }
-         gd.GetItem(itemName, 1);
-        CardInfo cardInfo = Singleton<DataBaseAccess>.Instance.AllMiji[itemName];
+         gd.GetItem(itemId, 1);
+        CardInfo cardInfo = Singleton<DataBaseAccess>.Instance.AllMiji[itemId];
         ans = "获得秘籍：《"+ cardInfo.Name+"》\n";
 
         return ans;
