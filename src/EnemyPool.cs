@@ -34,11 +34,11 @@ public class EnemyPool : MonoBase
     private void InitEnemy(Enemy thisEnemy,int index)
     {
         thisEnemy.enemyInfo = enemiesInfo[index];
-        int i = thisEnemy.enemyInfo.id;
-        theEnemies.Add(i, thisEnemy);
+        int id = thisEnemy.enemyInfo.id;
+        theEnemies.Add(id, thisEnemy);
         // Behaviour is chosen by enemy id, not list position. An id without a case, such as 9,
         // gets no extra behaviour.
-        switch (i)
+        switch (id)
         {
             case 1:
                 {

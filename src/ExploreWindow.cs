@@ -81,10 +81,10 @@ public class ExploreWindow : WindowBase
     /// <summary>
     /// 玩家遭遇敌人 会在此打开战斗界面
     /// </summary>
-    protected void StartBattle(int i)
+    protected void StartBattle(int enemyId)
     {
         exploreButton.interactable = closeButton.interactable =false;
-        StartCoroutine(StartBattleCo(i));
+        StartCoroutine(StartBattleCo(enemyId));
 
     }
 
@@ -92,12 +92,12 @@ public class ExploreWindow : WindowBase
     /// The one-second wait lets the encounter text be seen before the window hides and the battle
     /// event fires.
     /// </summary>
-    IEnumerator StartBattleCo(int i)
+    IEnumerator StartBattleCo(int enemyId)
     {
         yield return new WaitForSeconds(1);
         exploreButton.interactable = closeButton.interactable = true;
         OnClickHide();
-        SendEvent(EventCode.StartBattle,i);
+        SendEvent(EventCode.StartBattle,enemyId);
     }
     /// <summary>
     /// 返回奖励的金钱

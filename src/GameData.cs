@@ -179,17 +179,17 @@ public class GameData
 
 
         #region 玩家数值部分
-        foreach (var data2 in data.entityState)
+        foreach (var savedStat in data.entityState)
         {
-            stats.AddStat((StatType)data2.id, data2.numbers);
+            stats.AddStat((StatType)savedStat.id, savedStat.numbers);
         }
         #endregion
 
         #region 战斗牌库部分
         baseCards = new List<BaseCard>();
-        foreach (var data2 in data.baseCards)
+        foreach (var savedCard in data.baseCards)
         {
-            baseCards.Add(new BaseCard { cardType = (CardType)data2.id, value = data2.numbers });
+            baseCards.Add(new BaseCard { cardType = (CardType)savedCard.id, value = savedCard.numbers });
         }
         #endregion
 

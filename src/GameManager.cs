@@ -104,8 +104,8 @@ public class GameManager : Singleton<GameManager>
 
         uimanager.Init();
 
-        var blackScreen_gameObject = GameObject.Find("Canvas_Overlay").GetComponentInChildren<BlackScreenCtrl>(true);
-        blackScreen_gameObject.Init();
+        var blackScreen = GameObject.Find("Canvas_Overlay").GetComponentInChildren<BlackScreenCtrl>(true);
+        blackScreen.Init();
 
 
         // Sent only after UIManager and BlackScreenCtrl have been initialised.
@@ -160,8 +160,8 @@ public class GameManager : Singleton<GameManager>
         this.transform.localScale = Vector2.one;
         // Init must follow the dataPathHead assignment above, because each loader reads
         // dataPathHead before its first yield.
-        EventManager event_1 = this.gameObject.AddComponent<EventManager>();
-        event_1.Init();
+        EventManager eventManager = this.gameObject.AddComponent<EventManager>();
+        eventManager.Init();
 
         GetComponent<DataBaseAccess>().Init();
         gameData = new GameData();

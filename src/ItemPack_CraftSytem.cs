@@ -54,7 +54,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
     public List<string> triedItems;
     Text desText;
     // 是否有效组合
-    bool correntCombination = true;
+    bool isCorrectCombination = true;
     Coroutine crossCoroutine;
 
 
@@ -80,7 +80,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
         //> 初始化各个元素
         ClearCraftingItems();
         ClearTargetItem();
-        correntCombination = false;
+        isCorrectCombination = false;
     }
 
 
@@ -154,13 +154,13 @@ public class ItemPack_CraftSytem : MonoBehaviour
         if (isCorrect)
         {
             craftingButtonText.DOFade(1, 0.5f);
-            correntCombination = true;
+            isCorrectCombination = true;
             craftingButton.interactable = true;
         }
         else
         {
             craftingButtonText.DOFade(0.5f, 0.5f);
-            correntCombination = false;
+            isCorrectCombination = false;
             craftingButton.interactable = false;
         }
     }
@@ -181,7 +181,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
     public void OnClickCraftingButton()
     {
         // 按下合成按钮，检查是否是正确的合成方式
-        if (correntCombination)
+        if (isCorrectCombination)
         {
             SuccesfullyCraftingItem();
             return;
@@ -257,7 +257,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
 
 
         // 不正确就播放定时动画
-        if(!correntCombination)
+        if(!isCorrectCombination)
         {
             // The running flash is stopped, so rapid clicks restart the cross instead of cutting
             // it short.
@@ -265,7 +265,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
             {
                 StopCoroutine(crossCoroutine);
             }
-            crossCoroutine = StartCoroutine(ShowUnCorretCombination());
+            crossCoroutine = StartCoroutine(ShowIncorrectCombination());
         }
         
     }
@@ -298,7 +298,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
     }
 
 
-    IEnumerator ShowUnCorretCombination()
+    IEnumerator ShowIncorrectCombination()
     {
         // 显示错误的合成方式
         targetItemImage.sprite = SpriteManager.Instance.Crossing;
@@ -338,7 +338,7 @@ public class ItemPack_CraftSytem : MonoBehaviour
 
         ClearCraftingItems();
         targetItem = null;
-        correntCombination = false;
+        isCorrectCombination = false;
 
         // 通知前端正在发生结算，要去动态刷新物品栏
         OnCraftingItem();
@@ -400,13 +400,13 @@ public class ItemPack_CraftSytem : MonoBehaviour
     void ClearCraftingItems()
     {
         // 清空合成系统界面
-        foreach(var iam in imageCover)
+        foreach(var cover in imageCover)
         {
-            if(iam.gameObject.activeSelf)
+            if(cover.gameObject.activeSelf)
             {
-                iam.gameObject.SetActive(false);
+                cover.gameObject.SetActive(false);
             }
-            iam.color = StaticData.Alpha0Color_Red;
+            cover.color = StaticData.Alpha0Color_Red;
         }
 
         foreach(var item in images)

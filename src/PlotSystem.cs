@@ -81,8 +81,6 @@ public class PlotSystem : MonoBehaviour
         }
     }
 
-    private static Action lb;
-
     public void RegisterAction(Action action,string debug) {
         actionQ.Enqueue(action);
         Debug.Log(debug);

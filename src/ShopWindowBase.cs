@@ -24,12 +24,12 @@ public class ShopWindowBase : WindowBase
     {
         base.Init();
         items = new ItemInMarket[initItemSlotsNumber];
-        Transform transform = base.transform.Find("ItemPack");
+        Transform itemPack = base.transform.Find("ItemPack");
         desText = base.transform.Find("DesPack/Text").GetComponent<Text>();
         for (int i = 0; i < initItemSlotsNumber; i++)
         {
             GameObject go = Instantiate(itemPrefab);
-            go.transform.SetParent(transform);
+            go.transform.SetParent(itemPack);
             go.transform.localScale = Vector2.one;
             this.items[i] = go.GetComponent<ItemInMarket>();
             this.items[i].Initialization();
@@ -74,9 +74,9 @@ public class ShopWindowBase : WindowBase
     {
         //做一个全部物品池的副本
         Dictionary<string, int> randomPool = new Dictionary<string, int>();
-        foreach (var key in allPossibleItems)
+        foreach (var entry in allPossibleItems)
         {
-            randomPool.Add(key.Key.ID, key.Value);
+            randomPool.Add(entry.Key.ID, entry.Value);
         }
         for (int i = 0; i < this.initItemSlotsNumber; i++)
         {

@@ -28,11 +28,11 @@ public class SingleMijiCard : SingleCard
         des.text = cardInfo.cardAtrDes;
         title.text = cardInfo.Name;
         this.cardInfo = cardInfo;
-        int b = (int)cardInfo.itemLevel;
+        int level = (int)cardInfo.itemLevel;
         // At most three level points are shown, so levels above 3 show as 3.
         for (int i = 0; i < 3; i++)
         {
-            if(i < b)
+            if(i < level)
             {
                 if (points[i].activeSelf == false)
                 {

@@ -77,18 +77,18 @@ public static class StaticData
         // r spans 1..total, as the upper bound passed is exclusive. With weights {A:40, B:10} A
         // wins on 1..40 and B on 41..50.
         int r = Random.Range(1, totalWeight + 1);
-        int index = 0;
+        int cumulativeWeight = 0;
         foreach (KeyValuePair<string, int> item in possibleItems)
         {
-            if (index + item.Value >= r)
+            if (cumulativeWeight + item.Value >= r)
                 return item.Key;
             else
             {
-                index += item.Value;
+                cumulativeWeight += item.Value;
             }
         }
         Debug.LogError("Something Wrong happens");
-        Debug.Log(possibleItems.Count + " 总物品\n" + totalWeight + " 总权重\n" + index + "当前搜索到");
+        Debug.Log(possibleItems.Count + " 总物品\n" + totalWeight + " 总权重\n" + cumulativeWeight + "当前搜索到");
         return null;
     }
     /// <summary>
@@ -97,12 +97,12 @@ public static class StaticData
     /// </summary>
     public static int PickEnemyIndexByDay()
     {
-        int index = Singleton<GameManager>.Instance.GameData.CurrentDay;
-        int ind = index / 3;
-        ind = Mathf.Clamp(ind, 2, 7);
-        int addOn = Random.Range(ind - 1, ind + 2);
-        addOn = Mathf.Clamp(addOn, 1, 8);
-        return addOn;
+        int day = Singleton<GameManager>.Instance.GameData.CurrentDay;
+        int baseIndex = day / 3;
+        baseIndex = Mathf.Clamp(baseIndex, 2, 7);
+        int enemyIndex = Random.Range(baseIndex - 1, baseIndex + 2);
+        enemyIndex = Mathf.Clamp(enemyIndex, 1, 8);
+        return enemyIndex;
 
 
     }

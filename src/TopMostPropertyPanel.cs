@@ -18,7 +18,6 @@ public class TopMostPropertyPanel : MonoBase
     /// picks green for a rise or red for a fall.
     /// </summary>
     private int hungerCache,healthCache,neiliCache,tiliCache;
-    private static Dictionary<string,Int32> nx;
     private StatUI charStat;
     private GameData gd;
     public override void Init()
