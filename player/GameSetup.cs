@@ -55,11 +55,11 @@ public static partial class GameSetup
         GameObject sprites = Root("SpriteManager");
         SpriteManager spriteManager = sprites.AddComponent<SpriteManager>();
         spriteManager.itemsIconImages = new Dictionary<string, Sprite>();
-        spriteManager.statImages = Sprites("stat", 7);
+        spriteManager.statImages = Sprites("stat", System.Enum.GetValues(typeof(StatType)).Length);
         spriteManager.itemFrameIamges = Sprites("frame", 4);
         spriteManager.tagSprite = Sprites("tag", 2);
         spriteManager.charHeadProtraits = Sprites("portrait", System.Enum.GetValues(typeof(CharName)).Length);
-        spriteManager.itemLevelBg = Sprites("level", 4);
+        spriteManager.itemLevelBg = Sprites("level", System.Enum.GetValues(typeof(ItemLevel)).Length);
         spriteManager.mijiCardCamp = Sprites("camp", 2);
 
         GameObject helpers = Root("Helpers");

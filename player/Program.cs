@@ -89,14 +89,14 @@ public static class Program
     static string Call(string arg)
     {
         string[] parts = arg.Split(' ', 2);
-        string[] name = parts[0].Split('.');
+        string[] typeAndMethod = parts[0].Split('.');
         MonoBehaviour target = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true))
-            .FirstOrDefault(c => c.GetType().Name == name[0]);
+            .FirstOrDefault(c => c.GetType().Name == typeAndMethod[0]);
         if (target == null)
         {
-            return "no component " + name[0];
+            return "no component " + typeAndMethod[0];
         }
-        var method = target.GetType().GetMethods().FirstOrDefault(m => m.Name == name[1] && m.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
+        var method = target.GetType().GetMethods().FirstOrDefault(m => m.Name == typeAndMethod[1] && m.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
         if (method == null)
         {
             return "no method " + parts[0];

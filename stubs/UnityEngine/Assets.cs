@@ -94,7 +94,6 @@ namespace UnityEngine
         }
 
         public static ResourceRequest LoadAsync(string path) => new ResourceRequest { loaded = Load(path) };
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { loaded = Load<T>(path) };
 
         public static T[] LoadAll<T>(string folder) where T : Object
         {

@@ -35,7 +35,7 @@ namespace UnityEngine
         /// object named after the field, and each empty Sprite field a blank sprite, as the component
         /// wakes (before its Awake), so the host can set them first on an inactive object.
         /// </summary>
-        internal static void FillSceneFields(Component c, bool asset, int depth = 0)
+        internal static void FillSceneFields(Component c)
         {
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
@@ -46,9 +46,9 @@ namespace UnityEngine
                     continue;
                 }
                 if (!IsSceneReference(f.FieldType) || f.FieldType.IsAbstract || (Object)f.GetValue(c) != null) continue;
-                if (depth > 3 || f.FieldType == c.GetType()) continue;
-                var child = new GameObject(f.Name, asset);
-                if (!asset) child.transform.SetParent(c.transform, false);
+                if (f.FieldType == c.GetType()) continue;
+                var child = new GameObject(f.Name);
+                child.transform.SetParent(c.transform, false);
                 f.SetValue(c, f.FieldType == typeof(GameObject) ? child : (object)child.GetComponent(f.FieldType));
             }
         }
@@ -61,7 +61,7 @@ namespace UnityEngine
             foreach (var (from, to) in pairs)
             {
                 foreach (FieldInfo f in SerializedFields(from.GetType()))
-                    f.SetValue(to, CloneValue(f.GetValue(from), f.FieldType, map, 0));
+                    f.SetValue(to, CloneValue(f.GetValue(from), map, 0));
                 if (to is Behaviour b && from is Behaviour fb) b.enabled = fb.enabled;
             }
             foreach (var (_, to) in pairs)
@@ -99,12 +99,12 @@ namespace UnityEngine
             copy.name = original.name + "(Clone)";
             var map = new Dictionary<Object, Object>();
             foreach (FieldInfo f in SerializedFields(original.GetType()))
-                f.SetValue(copy, CloneValue(f.GetValue(original), f.FieldType, map, 0));
+                f.SetValue(copy, CloneValue(f.GetValue(original), map, 0));
             return copy;
         }
 
         /// <summary>Copies serialized data; object references inside the copied hierarchy point into the copy.</summary>
-        static object CloneValue(object value, Type type, Dictionary<Object, Object> map, int depth)
+        static object CloneValue(object value, Dictionary<Object, Object> map, int depth)
         {
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
@@ -114,21 +114,20 @@ namespace UnityEngine
             if (value is Array array)
             {
                 Array result = Array.CreateInstance(vt.GetElementType(), array.Length);
-                for (int i = 0; i < array.Length; i++) result.SetValue(CloneValue(array.GetValue(i), vt.GetElementType(), map, depth + 1), i);
+                for (int i = 0; i < array.Length; i++) result.SetValue(CloneValue(array.GetValue(i), map, depth + 1), i);
                 return result;
             }
             if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(vt);
-                foreach (object item in (IList)value) list.Add(CloneValue(item, vt.GetGenericArguments()[0], map, depth + 1));
+                foreach (object item in (IList)value) list.Add(CloneValue(item, map, depth + 1));
                 return list;
             }
             if (vt.IsDefined(typeof(SerializableAttribute), false) && !vt.IsGenericType)
             {
                 object copy = vt.IsValueType ? value : Activator.CreateInstance(vt, true);
-                if (vt.IsValueType) copy = value;
                 foreach (FieldInfo f in SerializedFields(vt))
-                    f.SetValue(copy, CloneValue(f.GetValue(value), f.FieldType, map, depth + 1));
+                    f.SetValue(copy, CloneValue(f.GetValue(value), map, depth + 1));
                 return copy;
             }
             return value;

@@ -194,7 +194,7 @@ namespace UnityEngine
             if (!mb.filled)
             {
                 mb.filled = true;
-                Cloner.FillSceneFields(mb, false);
+                Cloner.FillSceneFields(mb);
             }
             if (!mb.awoken)
             {
@@ -270,7 +270,6 @@ namespace UnityEngine
             timers.Add(new Timer { at = Time.time + delay, action = action, owner = owner, method = method });
         internal static void CancelInvokes(MonoBehaviour owner, string method) =>
             timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method));
-        internal static float WaitTime(object wait) => Time.time;
 
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 

@@ -88,7 +88,6 @@ namespace UnityEngine
         internal bool keptOnLoad;
         internal bool isAsset;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         internal GameObject(string name, bool asset)
         {
@@ -229,10 +228,6 @@ namespace UnityEngine
             routine.done = true;
             coroutines.Remove(routine);
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.Where(c => c.root == routine).ToArray()) StopCoroutine(c);
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray()) StopCoroutine(c);
@@ -246,7 +241,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         object waiting;
@@ -255,7 +249,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             stack.Push(routine);
         }
 
@@ -263,7 +256,7 @@ namespace UnityEngine
         internal void Step()
         {
             if (done) return;
-            if (waiting is WaitForSeconds && Engine.WaitTime(waiting) < waitUntil) return;
+            if (waiting is WaitForSeconds && Time.time < waitUntil) return;
             if (waiting is Coroutine inner && !inner.done) return;
             waiting = null;
             try
@@ -277,7 +270,7 @@ namespace UnityEngine
                     if (current is WaitForSeconds w)
                     {
                         waiting = w;
-                        waitUntil = Engine.WaitTime(w) + w.seconds;
+                        waitUntil = Time.time + w.seconds;
                     }
                     else if (current is Coroutine c) { if (!c.done) waiting = c; else continue; }
                     return;

@@ -113,7 +113,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Color color = Color.white;
         public void SetFloat(string property, float value) => floats[property] = value;
     }
 

@@ -86,9 +86,6 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
 
         /// <summary>The child at the path; a missing object along it is created, as the scene would hold it.</summary>
         public Transform Find(string path)

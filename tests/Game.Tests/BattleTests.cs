@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The battle (job 14): dealing, dragging into the slots, miji cards, the fight's rules, each
+/// The battle: dealing, dragging into the slots, miji cards, the fight's rules, each
 /// enemy's own behaviour, winning and losing.
 /// </summary>
 public class BattleTests

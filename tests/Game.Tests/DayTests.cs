@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 2, 3, 4, 5, 6, 16, 17 and 20: a new game, the hub, the day, saving and the end screens.</summary>
+/// <summary>A new game, the hub, the day, saving and the end screens.</summary>
 public class DayTests
 {
     const string Content = "Canvas/PlotTalk/TalkPanelPack/TalkBox/TalkMask/ContentText";
@@ -232,7 +232,7 @@ public class DayTests
         Assert.Contains("壮志未酬身先死", game.Show("Canvas_Overlay/BlackScreen"));
         game.Wait(5);
         Assert.Contains("StartGame", game.Show("Canvas"));
-        Assert.Equal(0, SceneManager_Active());
+        Assert.Equal((int)SceneControl.SceneName.StartMenu, ActiveSceneIndex());
     }
 
     [Fact]
@@ -245,8 +245,8 @@ public class DayTests
         game.Wait(1);
         Assert.Contains("未完待续", game.Show("Canvas_Overlay/BlackScreen"));
         game.Wait(5);
-        Assert.Equal(0, SceneManager_Active());
+        Assert.Equal((int)SceneControl.SceneName.StartMenu, ActiveSceneIndex());
     }
 
-    static int SceneManager_Active() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex;
+    static int ActiveSceneIndex() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex;
 }

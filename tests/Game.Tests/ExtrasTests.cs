@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Sound (job 18), the developer cheats (21), the animation helpers (22) and the spiral tween (23),
+/// Sound, the developer cheats, the animation helpers and the spiral tween,
 /// through the start; then the sound rules.
 /// </summary>
 public class ExtrasTests

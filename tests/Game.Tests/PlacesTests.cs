@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The hub's places run through the start, one test a job, then the rules they rest on.</summary>
+/// <summary>The hub's places run through the start, one test a place, then the rules they rest on.</summary>
 public sealed class PlacesTests : IDisposable
 {
     const string Confirm = "Canvas_Overlay/ToolTipModule/Panel/ConfirmButton";

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 15 (plots) and job 16's choice panel through the start, then the rules they rest on.</summary>
+/// <summary>The plots and the choice panel through the start, then the rules they rest on.</summary>
 public sealed class PlotTests : IDisposable
 {
     const string B = "Canvas/BattleScene/";

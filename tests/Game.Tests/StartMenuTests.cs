@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 1: the start menu.</summary>
+/// <summary>The start menu.</summary>
 public class StartMenuTests
 {
     [Fact]
