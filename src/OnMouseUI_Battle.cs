@@ -49,8 +49,8 @@ public class OnMouseUI_Battle : MonoBase
     {
         // Viewport coordinates are centred on zero and scaled into a 750-unit high canvas; e.g.
         // the right edge on a 16:9 screen gives 0.5*16/9*750 ≈ 667.
-        Vector2 a = Camera.main.ScreenToViewportPoint(Input.mousePosition) - Vector3.one * 0.5f;
-        transform.localPosition = new Vector2(a.x * Screen.width / Screen.height * 750, a.y * 750);
+        Vector2 viewportOffset = Camera.main.ScreenToViewportPoint(Input.mousePosition) - Vector3.one * 0.5f;
+        transform.localPosition = new Vector2(viewportOffset.x * Screen.width / Screen.height * 750, viewportOffset.y * 750);
         // Releasing off a target cancels; drops onto a hovered target are left to whoever sends
         // DragCardCompleted.
         if (Input.GetMouseButtonUp(0) && !sharedInfoInBattle.isMouseHovered)
